@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class AutoRemove : MonoBehaviour
+{
+	#region 继承
+	public void PlayEffect(float disactiveTime)
+	{
+		// Turning the object off first re-runs activation even when it is already active.
+		gameObject.SetActive(false);
+		gameObject.SetActive(true); 
+		Invoke("DisActive", disactiveTime);
+	}
+
+	protected void DisActive()
+	{
+		gameObject.SetActive(false);
+	}
+	#endregion
+}
