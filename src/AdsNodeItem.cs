@@ -1,5 +1,4 @@
 using LitJson; 
-using cfg;
 
 /// <summary>
 /// Field names mirror the config JSON, since JsonUtility matches by name. A renamed field loads

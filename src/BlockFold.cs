@@ -244,7 +244,7 @@ public class BlockFold : MonoBehaviour
         var oldA = oldFold.GetComponent<Animator>();
         oldFold.localPosition = _pathUndo.position;
 
-        Block[] blocks = Game.Instance.PopBlock(_pathUndo.a_index);
+        Block[] blocks = Game.Instance.PopBlock(_pathUndo.a_index).ToArray();
         foreach (Block item in blocks)
         {
             item.transform.parent = oldFold;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XLibrary;
 
 public class CrownAnimEnd : MonoBehaviour
 {
@@ -19,7 +18,7 @@ public class CrownAnimEnd : MonoBehaviour
     {
         if (_effect != null)
         {
-            _effect.PlayEffect();
+            _effect.PlayEffect(3f);
         }
 
         if (XMonoSingleton<AudioMgr>.Instance._isOpenShake)

@@ -2,8 +2,6 @@ using System;
 
 using LitJson;
 using UnityEngine;
-using WeChatWASM;
-using cfg;
 using DG.Tweening;
 /// <summary>
 /// 数据管理器运行在游戏内存中的数据管理中心

@@ -521,7 +521,7 @@ public class EldaRaSDK : MonoBehaviour {
 	
 	public static void AdVideoShow(string node,DelegateActionAd delegateActionAd)
 	{
-		XMonoSingleton<app>.Instance.StartCoroutine(IE_AdVideoShow(node,delegateActionAd));	
+		XMonoSingleton<GameApp>.Instance.StartCoroutine(IE_AdVideoShow(node,delegateActionAd));	
 	}
 
 	static IEnumerator IE_AdVideoShow(string node,DelegateActionAd delegateActionAd){

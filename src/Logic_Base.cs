@@ -96,7 +96,18 @@ public enum BlockType
     BlockRed_2,//红色防火墙，加1次
     BlockRed_3,//红色防火墙，加2次 
     BlockWhite,//变相反色
-  
+    Source,
+    EdgeDestroy,
+    CoinGet,
+    BlockClear,
+    Bridge,
+
+    BlockNone = Blank,
+    BlockNormal = Obstacle,
+    Empty = Blank,
+    Stone = Obstacle,
+    Coin = BlockGold,
+    Edge = BlockMinus,
 }
 
 // 奖励界面显示类型

@@ -34,7 +34,7 @@ public class LyFailed : XLayer
         base.EventEnterLayer();
 
         // Sets the node id used for this panel's skip flow.
-        V_NODE = TGCOPSNode.skip.ToString();
+        V_NODE = TGCOPSNode.v_skipLevel.ToString();
         int backTimes = DataMgr.Instance.GetPropsTimes("Prop_Backward");
         // Owned backward props show a count badge; otherwise the coin price is shown.
         if (backTimes > 0)

@@ -6,20 +6,6 @@ using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum ScreenShotType
-{
-    LyPause,
-    LyFailed
-}
-
-public enum PnOverUiShowType
-{
-    Normal,
-    ClaimX2,
-    ClaimX5,
-    Box
-}
-
 public class LyGame : XLayer
 {
     public AutoRemove PassEffect;
@@ -725,7 +711,7 @@ public class LyGame : XLayer
         InitLevelProgress();
         // Called after the progress bar starts so the interstitial check runs once the panel is
         // fully laid out.
-        app.YB_AdNgsShow(TGCOPSNode.n_lvFinished.ToString(), "lvFinished_start", "lvFinished_interval", DataMgr.Instance.GetCurrentLevelIndex());
+        GameApp.YB_AdNgsShow(TGCOPSNode.n_lvFinished.ToString(), "lvFinished_start", "lvFinished_interval", DataMgr.Instance.GetCurrentLevelIndex());
     }
 
     IEnumerator ShowBoxJumpAnim()
@@ -1361,7 +1347,7 @@ public class LyGame : XLayer
         isOnClick = true;
         AudioMgr.Instance.SoundPlay("btn");
         _lyPause.EventEnterLayer();
-        app.YB_AdNgsShow(TGCOPSNode.n_lvPause.ToString(), "lvPause_start", "lvPause_interval", DataMgr.Instance.GetCurrentLevelIndex());
+        GameApp.YB_AdNgsShow(TGCOPSNode.n_lvPause.ToString(), "lvPause_start", "lvPause_interval", DataMgr.Instance.GetCurrentLevelIndex());
     }
 
     public void OnClickBackward()
@@ -1424,7 +1410,7 @@ public class LyGame : XLayer
             }
         }
         // This interstitial check runs on every tap, including when rewinding is not possible.
-        app.YB_AdNgsShow(TGCOPSNode.n_lvResume.ToString(), "lvResume_start", "lvResume_interval", DataMgr.Instance.GetCurrentLevelIndex());
+        GameApp.YB_AdNgsShow(TGCOPSNode.n_lvResume.ToString(), "lvResume_start", "lvResume_interval", DataMgr.Instance.GetCurrentLevelIndex());
         UIRefreshButton();
     }
 

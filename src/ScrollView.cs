@@ -2,11 +2,6 @@ using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum ItemType
-{
-    SectionItem,
-    LevelItem
-}
 /// <summary>
 /// Pooled vertical list. Level items are created all at once, while section items are created
 /// lazily around _initShowIndex as the content scrolls.
