@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,9 +14,33 @@ public abstract class Fresh : IDisposable
 
     protected Fresh()
     {
+        Forget();
         Player.Reset(dataFolder);
-        DataMgr._instance = null;
     }
+
+    // a new process: the game's static singletons and callbacks are gone
+    static void Forget()
+    {
+        Assembly game = typeof(Game).Assembly;
+        foreach (Type t in game.GetTypes().Where(t => !t.ContainsGenericParameters && t != typeof(Scenes)))
+        {
+            Type[] bases = { t.BaseType, t.BaseType?.BaseType };
+            foreach (Type type in bases.Where(b => b != null && b.IsGenericType).Append(t))
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral && !f.IsInitOnly && !f.FieldType.IsValueType && (f.FieldType.Assembly == game || f.FieldType.IsGenericType && f.FieldType.GetGenericArguments()[0].Assembly == game || type.IsGenericType && f.Name == "instance"))
+                        f.SetValue(null, null);
+        }
+    }
+
+    // the game started from its first scene as on a phone, run until the splash and loading are over
+    protected void Launch()
+    {
+        Forget();
+        Player.Start(Scenes.Build, dataFolder);
+        Player.Wait(5);
+    }
+
+    protected static T Active<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
 
     public void Dispose()
     {

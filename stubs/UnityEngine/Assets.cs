@@ -97,6 +97,8 @@ namespace UnityEngine
         public string trigger;
         public bool entry;
         public List<AnimationEvent> events = new List<AnimationEvent>();
+        // stand-in for the clip's m_IsActive curves: children (by path) turned on or off as it starts
+        public List<(string path, bool active)> activates = new List<(string, bool)>();
         public void AddEvent(AnimationEvent evt) => events.Add(evt);
     }
     public class RuntimeAnimatorController : Object
@@ -124,7 +126,11 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo { normalizedTime = playing == null ? 1 : playing.length <= 0 ? 1 : elapsed / playing.length };
 
-        void Play(AnimationClip clip) { playing = clip; elapsed = 0; nextEvent = 0; }
+        void Play(AnimationClip clip)
+        {
+            playing = clip; elapsed = 0; nextEvent = 0;
+            foreach (var (path, active) in clip.activates) transform.Find(path)?.gameObject.SetActive(active);
+        }
         internal override void OnEnabled()
         {
             var entry = runtimeAnimatorController?.animationClips.FirstOrDefault(c => c.entry);
@@ -174,6 +180,11 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 size = Vector3.one;
+        internal bool Contains(Vector3 p)
+        {
+            Vector3 c = transform.position, s = transform.lossyScale;
+            return Math.Abs(p.x - c.x) <= Math.Abs(size.x * s.x) / 2 && Math.Abs(p.y - c.y) <= Math.Abs(size.y * s.y) / 2;
+        }
     }
     public class Collider2D : Component { }
 

@@ -15,7 +15,7 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool destroyed;
         [NonSerialized] string _name = "";
-        public string name { get => _name; set => _name = value; }
+        public virtual string name { get => _name; set => _name = value; }
         public HideFlags hideFlags { get; set; }
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
@@ -51,10 +51,16 @@ namespace UnityEngine
     public class GameObject : Object
     {
         [NonSerialized] internal List<Component> components = new List<Component>();
-        [NonSerialized] internal bool keep;
+        [NonSerialized] internal bool keep, asset;
         bool _active = true;
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
+        public GameObject(string name, params Type[] components) : this(name, true)
+        {
+            foreach (var type in components)
+                if (type == typeof(RectTransform)) this.components[0] = new RectTransform { gameObject = this };
+                else AddComponent(type);
+        }
         internal GameObject(string name, bool register)
         {
             this.name = name;
@@ -69,19 +75,19 @@ namespace UnityEngine
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
         public bool activeSelf => _active;
-        public bool activeInHierarchy => _active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => _active && !destroyed && !asset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
-            c.name = name;
             components.Add(c);
             if (activeInHierarchy) c.Activate();
             return c;
         }
         public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => transform.GetComponentsInChildren<T>(includeInactive);
 
         public void SetActive(bool value)
         {
@@ -107,12 +113,14 @@ namespace UnityEngine
     {
         [NonSerialized] GameObject _gameObject;
         public GameObject gameObject { get => _gameObject; internal set => _gameObject = value; }
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
         public Transform transform => gameObject.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
-        public T[] GetComponentsInChildren<T>() =>
-            transform.Walk(true).Where(g => g.activeInHierarchy || g == gameObject).SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().ToArray();
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) =>
+            transform.Walk(includeInactive).SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().ToArray();
         public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
 
         [NonSerialized] internal bool awoken;
@@ -156,6 +164,7 @@ namespace UnityEngine
             _parent?.children.Remove(this);
             _parent = p;
             p?.children.Add(this);
+            if (p != null && p.root.gameObject.asset) foreach (var g in Walk(true)) Scene.objects.Remove(g);
             if (worldPositionStays)
             {
                 position = pos;

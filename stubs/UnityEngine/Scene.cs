@@ -120,6 +120,7 @@ namespace UnityEngine
             }
             Player.OnTweens?.Invoke();
             foreach (var a in Object.FindObjectsOfType<Animator>()) a.Tick();
+            GUILayout.labels.Clear();
             foreach (var b in Live()) Messages.Send(b, "OnGUI", true);
             foreach (var cam in Object.FindObjectsOfType<Camera>())
                 foreach (var b in cam.gameObject.components.OfType<MonoBehaviour>().Where(b => b.enabledNow))
@@ -184,7 +185,6 @@ namespace UnityEngine
             {
                 var n = (Component)Activator.CreateInstance(c.GetType(), true);
                 n.gameObject = g;
-                n.name = g.name;
                 g.components.Add(n);
                 map[c] = n;
             }

@@ -25,7 +25,9 @@ namespace UnityEngine.UI
     }
     public class Selectable : Behaviour
     {
-        public Image image { get; set; }
+        Image _image;
+        // the target graphic: the Image beside it unless another is set, as the editor sets it up
+        public Image image { get => _image ?? GetComponent<Image>(); set => _image = value; }
         public bool interactable { get; set; } = true;
     }
     public class Button : Selectable { }

@@ -1,0 +1,393 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The start: builds in code what the build's two scenes hold (scene 0: splash and SDK, scene 1: the
+/// game), with the objects, components, references, prefabs and animation clips the scripts read.
+/// Scenes.Build is the list of the build's scenes, by index.
+/// </summary>
+public static class Scenes
+{
+    public static readonly Action[] Build = { Splash, Main };
+
+    // objects made by hand in the scene being built; Fill reuses one where it is the only one of a type
+    static List<GameObject> _made = new List<GameObject>();
+
+    static void Splash()
+    {
+        _made.Clear();
+        GameObject app = Obj("GameApp", null, false);
+        Add<GameApp>(app);
+
+        // the SDK object keeps itself across scenes, so its dialogs are its children
+        GameObject sdkCanvas = Obj("EldaRaSDK", null, false, true);
+        Add<CanvasScaler>(sdkCanvas);
+        EldaRaSDK sdk = Add<EldaRaSDK>(sdkCanvas);
+        sdk.m_TGAntiaddiction = Obj("TGAntiaddiction", sdkCanvas.transform, false, true).transform;
+        TGAntiaddictionUI anti = Add<TGAntiaddictionUI>(sdk.m_TGAntiaddiction.gameObject);
+        anti.m_Item_Prompt = Obj("Item_Prompt", anti.transform, false, true).transform;
+        Obj("Img_Bg", anti.m_Item_Prompt, true, true);
+        Add<Text>(Obj("Tx_Show", anti.m_Item_Prompt, true, true));
+        sdk.m_MaskLoading = Obj("MaskLoading", sdkCanvas.transform, false, true).transform;
+        sdk.m_TGAgeIcon = Obj("TGAgeIcon", sdkCanvas.transform, false, true).transform;
+        sdk.m_TGAgeAppropriate = Obj("TGAgeAppropriate", sdkCanvas.transform, false, true).transform;
+        Add<TGAgeAppropriate>(sdk.m_TGAgeAppropriate.gameObject);
+        sdk.m_TGPrivacyPolicy = Obj("TGPrivacyPolicy", sdkCanvas.transform, false, true).transform;
+        Add<TGPrivacyPolicy>(sdk.m_TGPrivacyPolicy.gameObject);
+
+        Add<LySplash>(Obj("LySplash", null, false));
+        Fill();
+        Wake();
+    }
+
+    static void Main()
+    {
+        _made.Clear();
+        GameObject cameras = Obj("Cameras", null, false);
+        Camera uiCamera = Add<Camera>(Obj("UICamera", cameras.transform));
+        uiCamera.orthographicSize = Screen.height / 2f;
+        Camera gameCamera = Add<Camera>(Obj("GameCamera", cameras.transform));
+        gameCamera.orthographicSize = 20;
+        gameCamera.tag = "MainCamera";
+        gameCamera.transform.position = new Vector3(0, 0, -20);
+
+        // the canvas: 720 x 1280 units, one unit a pixel, centred on the UI camera
+        GameObject canvas = Obj("Canvas", null, false, true);
+        ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+        Add<CanvasScaler>(canvas).referenceResolution = new Vector2(720, 1280);
+        UIManager ui = Add<UIManager>(canvas);
+        ui.LandscapePrefabs = Enumerable.Range(1, 3).Select(i => Player.Asset(Obj("LandscapeImg (" + i + ")", null, true, true))).ToArray();
+
+        GameObject world = Obj("World", null, false);
+        GameFrameAdaptation adaptation = Add<GameFrameAdaptation>(Obj("GameFrameAdaptation", world.transform));
+        adaptation._uiCamera = uiCamera;
+        adaptation._gameCamera = gameCamera;
+        adaptation._uiCanvas = (RectTransform)canvas.transform;
+        adaptation._adpTrans = Obj("AdpTrans", adaptation.transform).transform;
+        adaptation._adpTrans.localPosition = new Vector3(10, 0, 0);
+
+        // every layer starts inactive, in the order they are drawn
+        LyMain main = Layer<LyMain>(canvas, "LyMain");
+        LyGame game = Layer<LyGame>(canvas, "LyGame");
+        Layer<LyLevels>(canvas, "LyLevels");
+        Layer<lyClearance>(canvas, "lyClearance");
+        Layer<LySetting>(canvas, "LySetting");
+        LyPlant plant = Layer<LyPlant>(canvas, "LyPlant");
+        Layer<LyGetSeed>(canvas, "LyGetSeed");
+        Layer<lyDDaily>(canvas, "lyDDaily");
+        Layer<LyDPower>(canvas, "LyDPower");
+        Layer<LyVideo>(canvas, "LyVideo");
+        Layer<LySpin>(canvas, "LySpin");
+        Layer<LyShare>(canvas, "LyShare");
+        Layer<lyPause>(canvas, "lyPause");
+        Layer<LyFailed>(canvas, "LyFailed");
+        Layer<lyDBonusLevelAds>(canvas, "lyDBonusLevelAds");
+        Layer<LyCoins>(canvas, "LyCoins");
+        LyDLoadRes loadRes = Layer<LyDLoadRes>(canvas, "LyDLoadRes");
+        loadRes.gameObject.SetActive(true);
+        loadRes.LoadingBar = Add<Image>(Obj("LoadingBar", loadRes.transform, true, true));
+        loadRes.LoadingBar.fillAmount = 0;
+        Add<LyLoad>(Obj("LyLoad", canvas.transform, false, true));
+        CompleteUI complete = Add<CompleteUI>(Obj("CompleteUI", canvas.transform, false, true));
+        AnimationClip enter = Clip(null, 0.5f, "EventAnimEndEpisode1", true);
+        enter.AddEvent(new AnimationEvent { time = 0.5f, functionName = "EventEnterAnimEnd" });
+        Add<Animator>(complete.gameObject).runtimeAnimatorController = Ctrl(enter, Clip("out", 0.33f, "EventCloseAnimEnd"));
+        Add<XFramework.FPS>(Obj("FPS", canvas.transform));
+
+        adaptation._gameFrame = (RectTransform)Obj("GameFrame", game.transform, true, true).transform;
+        adaptation._gameFrame.sizeDelta = new Vector2(640, 640);
+        ui.TestMode = Obj("TestMode", canvas.transform, false, true);
+        ui.LyPlant = plant;
+
+        lyDDaily daily = canvas.GetComponentsInChildren<lyDDaily>(true)[0];
+        daily.DailyItems = Enumerable.Range(1, 7).Select(d => Add<DailyItem>(Obj("Day" + d, daily.transform, true, true))).ToArray();
+        GameHud(game);
+        MainMenu(main);
+        Board(world, game);
+        Fill();
+        Wake();
+    }
+
+    static void GameHud(LyGame game)
+    {
+        game.BarLevel = Obj("BarLevel", game.transform, true, true);
+        Add<Animator>(game.BarLevel).runtimeAnimatorController = Ctrl(Clip("in", 0.33f), Clip("in1", 0.33f), Clip("out", 0.33f), Clip("out1", 0.33f));
+        game.PnOverUI = Obj("PnOverUI", game.transform, false, true);
+        Add<Animator>(game.PnOverUI).runtimeAnimatorController = Ctrl(Clip("out", 0.33f));
+        game.OpenBoxEffect = Add<SkeletonGraphic>(Obj("OpenBoxEffect", game.PnOverUI.transform, false, true));
+        Add<Animator>(game.OpenBoxEffect.gameObject);
+        game.SuperimposedImg = Obj("SuperimposedImg", game.transform, false, true);
+        Add<Image>(game.SuperimposedImg);
+        game.PlantButton = Button("PlantButton", game.PnOverUI.transform);
+        Add<Animator>(game.PlantButton.gameObject).runtimeAnimatorController = Ctrl(Clip("in", 0.33f), Clip("out", 0.33f), Clip("jump", 0.5f));
+        game.NextLevelBtn = Obj("NextLevelBtn", game.PnOverUI.transform, true, true).transform;
+        game.NextLevelBtnText = Shadowed("NextLevelBtnText", game.NextLevelBtn);
+        game.AdsButton = Button("AdsButton", game.PnOverUI.transform);
+        game.AdsBtnText = Shadowed("AdsBtnText", game.AdsButton.transform);
+        game.DiamondNumText = Add<Text>(Obj("DiamondNumText", game.PnOverUI.transform, true, true));
+        game.TitleText = Add<Text>(Obj("TitleText", game.PnOverUI.transform, true, true));
+        game._obj_howToPlay = HowToPlay();
+        Prop(game.transform, "Backward", out game.tx_pBackward, out game.BackTimesRedPoint, out game.im_backward);
+        Prop(game.transform, "Hint", out game.tx_pHint, out game.HintTimesRedPoint, out game.im_hint);
+        Prop(game.transform, "Solve", out game.tx_pSlove, out game.SolveTimesRedPoint, out game.im_solve);
+    }
+
+    // a prop button: its icon, the coin price under a holder, and the count badge with its text
+    static void Prop(Transform parent, string name, out Text price, out GameObject badge, out Image icon)
+    {
+        GameObject button = Obj(name + "Btn", parent, true, true);
+        icon = Add<Image>(button);
+        price = Add<Text>(Obj("Price", Obj("PriceBg", button.transform, true, true).transform, true, true));
+        badge = Obj("RedPoint", button.transform, false, true);
+        Add<Text>(Obj("Count", badge.transform, true, true));
+    }
+
+    static void MainMenu(LyMain main)
+    {
+        main.BtnStartAnim = Add<Animator>(Obj("BtnStart", main.transform, true, true));
+        main.BtnStartAC1 = Ctrl(Clip("in", 0.33f), Clip("out", 0.33f));
+        main.BtnStartAC2 = Ctrl(Clip("in", 0.33f), Clip("out", 0.33f));
+        main.MyPlantButton = Button("MyPlantButton", main.transform);
+        Add<Animator>(main.MyPlantButton.gameObject).runtimeAnimatorController = Ctrl(Clip("in", 0.33f), Clip("out", 0.33f), Clip("jump", 0.5f));
+        main.ProgressContent = Obj("ProgressContent", main.transform, true, true).transform;
+        main.Progresses = Enumerable.Range(1, 4).Select(i =>
+        {
+            GameObject progress = Obj("Progress" + i, main.ProgressContent, true, true);
+            Obj("Done", progress.transform, true, true);
+            Obj("Current", progress.transform, false, true);
+            return progress;
+        }).ToArray();
+    }
+
+    static GameObject HowToPlay()
+    {
+        GameObject hand = Player.Asset(Obj("HowToPlay", null, true, true));
+        Add<Animator>(hand).runtimeAnimatorController = Ctrl(new[] { "right", "left", "down", "up", "click" }.Select(t => Clip(t, 1f)).ToArray());
+        return hand;
+    }
+
+    static Button Button(string name, Transform parent)
+    {
+        GameObject go = Obj(name, parent, true, true);
+        Add<Image>(go);
+        return Add<Button>(go);
+    }
+
+    static TxShadow Shadowed(string name, Transform parent)
+    {
+        TxShadow shadow = Add<TxShadow>(Obj(name, parent, true, true));
+        shadow._text = Add<Text>(Obj("Text", shadow.transform, true, true));
+        shadow._shadowText = Add<Text>(Obj("Shadow", shadow.transform, true, true));
+        shadow._shadowText.enabled = false;
+        return shadow;
+    }
+
+    // the Game object with its board, pools, hint and fold, and the block prefabs
+    static void Board(GameObject world, LyGame gameUI)
+    {
+        GameObject gameObj = Obj("Game", world.transform);
+        Game game = Add<Game>(gameObj);
+        game.GameUI = gameUI;
+        Add<Animator>(gameObj).runtimeAnimatorController = Ctrl(
+            Clip("in", 0.5f, "OnAnimGameStartFinished"), Clip("out", 0.5f, "OnAnimEnd"),
+            Clip("OnShark1", 0.3f, "OnAnimEnd"), Clip("OnShark2", 0.3f, "OnAnimEnd"), Clip("OnShark3", 0.3f, "OnAnimEnd"), Clip("OnShark4", 0.3f, "OnAnimEnd"));
+        Add<TouchUtils>(gameObj);
+        game._boardTrans = Obj("Board", gameObj.transform).transform;
+        game.sp_boardBg = Add<SpriteRenderer>(Obj("BoardBg", game._boardTrans));
+        game.sp_boardBgImage = Add<SpriteRenderer>(Obj("BoardBgImage", game._boardTrans));
+        game.sp_boardFrame = Add<SpriteRenderer>(Obj("BoardFrame", game._boardTrans));
+        game.GoldAnimPos = Obj("GoldAnimPos", gameObj.transform).transform;
+
+        BlockBufferPool pool = Add<BlockBufferPool>(Obj("BlocksPool", game._boardTrans, false));
+        game._blocksPool = pool;
+        pool._poolSize = 20;
+        pool._goldPoolSize = 4;
+        pool._defaultParent = pool.transform;
+        pool._ballsParent = Obj("Balls", game._boardTrans).transform;
+        pool._foldParent = Obj("Folds", game._boardTrans).transform;
+        pool._ScreenshotParent = Obj("Screenshot", game._boardTrans).transform;
+        pool._meterial = Enumerable.Range(1, 19).Select(t => new Material((Shader)null)
+        {
+            name = t == (int)BlockType.BlockMinus ? "block_hole" : t == (int)BlockType.BlockGold ? "block_gold" : resource.c_path_blockTexture[t].Substring("texture/".Length)
+        }).ToArray();
+        pool._prefeb = BlockPrefab("Block", "block");
+        pool._goldPrefeb = BlockPrefab("Gold", "block_gold");
+        pool.gameObject.SetActive(true);
+
+        BlockHint hint = Add<BlockHint>(Obj("BlockHint", game._boardTrans));
+        game._blockHint = hint;
+        hint._parent_hint = hint.transform;
+        hint._Obj_hint = Player.Asset(Obj("Hint", null));
+        hint._Obj_hint.tag = "hint";
+        Add<SpriteRenderer>(hint._Obj_hint);
+
+        BlockFold fold = Add<BlockFold>(Obj("BlockFold", hint.transform));
+        game._blockFold = fold;
+        fold._animator = Add<Animator>(fold.gameObject);
+        string[] names = { "foldUp", "foldRight", "foldDown", "foldLeft" };
+        fold._animator.runtimeAnimatorController = Ctrl(Enumerable.Range(1, 4).Select(a =>
+        {
+            AnimationClip clip = Clip(a.ToString(), 0.4f, "EventFoldFinished");
+            clip.name = names[a - 1];
+            clip.AddEvent(new AnimationEvent { time = 0.2f, functionName = "EventChangeDir" });
+            return clip;
+        }).Concat(Enumerable.Range(1, 4).Select(a => Clip((a + (int)FoldSuccessProp.FAIL_OUT).ToString(), 0.4f, "EventFoldErrorFinished"))).ToArray());
+
+        // the effects loaded by path
+        GameObject holeAn = Player.Asset(Obj("blockHoleAn3d", null), "prefabs/blockHoleAn3d");
+        Add<MeshRenderer>(Obj("block_blue", holeAn.transform));
+        GameObject blockColor = Player.Asset(Obj("blockColor", null), "prefabs/blockColor");
+        Add<SpriteRenderer>(Obj("colorBg", blockColor.transform)).material = new Material((Shader)null) { name = "colorBg" };
+        Add<SpriteRenderer>(Obj("side", blockColor.transform));
+        foreach (string effect in new[] { "e_ice", "e_ice2", "effect_chain", "e_xuanwo" })
+            Player.Asset(Obj(effect, null), "prefabs/" + effect);
+    }
+
+    // a block prefab: the Block with its Animator, collider and model (the mesh the material goes on)
+    static Block BlockPrefab(string name, string material)
+    {
+        GameObject root = Player.Asset(Obj(name, null));
+        Block block = Add<Block>(root);
+        block._model = Obj("Model", root.transform);
+        Add<MeshRenderer>(block._model).material = new Material((Shader)null) { name = material };
+        AnimationClip blockIn = Clip("in", 0.3f, "OnBlockInAnimFinished");
+        blockIn.activates.Add(("Model", true));
+        Add<Animator>(root).runtimeAnimatorController = Ctrl(blockIn, Clip("happy", 0.5f));
+        Add<BoxCollider>(root).size = new Vector3(Block._modelWidth, Block._modelWidth, 1);
+        Add<BlockCollider>(root)._block = block;
+        return block;
+    }
+
+    static T Layer<T>(GameObject canvas, string name) where T : XLayer
+    {
+        GameObject layer = Obj(name, canvas.transform, false, true);
+        Add<Animator>(layer).runtimeAnimatorController = Ctrl(Clip("in", 0.33f, "OnAnimEnterFinish"), Clip("out", 0.33f, "OnAnimCloseFinish"));
+        return Add<T>(layer);
+    }
+
+    static RuntimeAnimatorController Ctrl(params AnimationClip[] clips)
+    {
+        return new RuntimeAnimatorController { animationClips = clips };
+    }
+
+    // a clip started by `trigger` (or played on enable), sending `endEvent` when it ends
+    static AnimationClip Clip(string trigger, float length, string endEvent = null, bool entry = false)
+    {
+        AnimationClip clip = new AnimationClip { name = trigger ?? "enter", trigger = trigger, length = length, entry = entry };
+        if (endEvent != null)
+        {
+            clip.AddEvent(new AnimationEvent { time = length, functionName = endEvent });
+        }
+        return clip;
+    }
+
+    static GameObject Obj(string name, Transform parent, bool active = true, bool ui = false)
+    {
+        GameObject go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+        go.SetActive(active);
+        if (parent != null)
+        {
+            go.transform.SetParent(parent, false);
+        }
+        else
+        {
+            _made.Add(go);
+        }
+        return go;
+    }
+
+    static T Add<T>(GameObject go) where T : Component
+    {
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// Gives every still-empty serialized reference of the scene's scripts what the scene would:
+    /// the one component of that type the start made, or a blank child carrying the field's type
+    /// (prefabs, named so, become blank assets); arrays and lists start empty.
+    /// </summary>
+    static void Fill()
+    {
+        List<Component> all = _made.SelectMany(g => AllOf(g)).ToList();
+        Queue<(Component, int)> todo = new Queue<(Component, int)>(all.Where(c => c.GetType().Namespace == null).Select(c => (c, 0)));
+        while (todo.Count > 0)
+        {
+            (Component owner, int depth) = todo.Dequeue();
+            for (Type t = owner.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(HideInInspector)) || f.GetValue(owner) != null)
+                    {
+                        continue;
+                    }
+                    Type ft = f.FieldType;
+                    if (ft.IsArray)
+                    {
+                        f.SetValue(owner, Array.CreateInstance(ft.GetElementType(), 0));
+                    }
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        f.SetValue(owner, Activator.CreateInstance(ft));
+                    }
+                    else if (ft == typeof(Material) || ft == typeof(Sprite) || ft == typeof(Shader))
+                    {
+                        f.SetValue(owner, ft == typeof(Material) ? new Material((Shader)null) { name = f.Name } : ft == typeof(Sprite) ? (object)new Sprite { name = f.Name } : Shader.Find(f.Name));
+                    }
+                    else if (ft == typeof(RuntimeAnimatorController))
+                    {
+                        f.SetValue(owner, Ctrl());
+                    }
+                    else if (typeof(Component).IsAssignableFrom(ft) || ft == typeof(GameObject))
+                    {
+                        List<Component> same = all.Where(c => ft.IsInstanceOfType(c)).ToList();
+                        if (ft != typeof(GameObject) && ft != typeof(Transform) && ft != typeof(RectTransform) && same.Count == 1)
+                        {
+                            f.SetValue(owner, same[0]);
+                            continue;
+                        }
+                        bool prefab = f.Name.ToLower().Contains("prefab") || f.Name.ToLower().Contains("prefeb");
+                        bool ui = owner.transform is RectTransform;
+                        GameObject go = Obj(f.Name, prefab ? null : owner.transform, ft != typeof(GameObject), ui);
+                        if (prefab)
+                        {
+                            Player.Asset(go);
+                            go.SetActive(true);
+                        }
+                        if (typeof(Selectable).IsAssignableFrom(ft))
+                        {
+                            go.AddComponent<Image>();
+                        }
+                        Component c = ft == typeof(GameObject) || typeof(Transform).IsAssignableFrom(ft) ? go.transform : go.AddComponent(ft);
+                        f.SetValue(owner, ft == typeof(GameObject) ? (object)go : c);
+                        if (c.GetType().Namespace == null && depth < 2)
+                        {
+                            todo.Enqueue((c, depth + 1));
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    static IEnumerable<Component> AllOf(GameObject root)
+    {
+        return root.GetComponentsInChildren<Component>(true);
+    }
+
+    // turns the scene's roots on, in the order they were made: Awake and OnEnable run as a scene load sends them
+    static void Wake()
+    {
+        foreach (GameObject root in _made.Where(g => g.transform.parent == null && !g.activeSelf).ToList())
+        {
+            root.SetActive(true);
+        }
+        _made.Clear();
+    }
+}
