@@ -11,12 +11,10 @@ public class LyDLoadRes : XLayer
     public LyMain MainUI;
     private void Start()
     {
-        // On iPhone the bar runs only after the privacy prompt completes, and only if it has not
-        // been accepted before; otherwise Start never calls FinishLoading here.
-        if (Application.platform == RuntimePlatform.IPhonePlayer)
+        // On iPhone, until the privacy prompt has been accepted, the bar runs only after it
+        // completes; once accepted, the bar runs at once as elsewhere.
+        if (Application.platform == RuntimePlatform.IPhonePlayer && PlayerPrefs.GetInt("PrivacyPolicy", 0) == 0)
         {
-            if (PlayerPrefs.GetInt("PrivacyPolicy", 0) == 0)
-            {
                 EldaRaSDK.GetInstance().SetPrivacyPolicy(true, () =>
                 {
                     EldaRaSDK.GetInstance().UnityAgeAppropriateIcon(true);
@@ -28,7 +26,6 @@ public class LyDLoadRes : XLayer
                            1f, 2f).SetEase(Ease.InOutCirc)
                        .OnComplete(FinishLoading);
                 });
-            }
         }
         else
         {

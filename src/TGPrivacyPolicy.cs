@@ -13,7 +13,7 @@ public class TGPrivacyPolicy : MonoBehaviour
         // closeFunc must be assigned before this button is pressed; invoking a null delegate
         // throws.
         closeFunc();// 执行回调函数
-        PlayerPrefs.GetInt("PrivacyPolicy", 1);
+        PlayerPrefs.SetInt("PrivacyPolicy", 1);
     }
 
     public void OnClick_User()

@@ -101,6 +101,12 @@ namespace UnityEngine
 
         public static GameObject Find(string name) => Scene.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Scene.objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+        public void SendMessage(string methodName, object value)
+        {
+            var receivers = components.Where(c => c is MonoBehaviour && c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { value.GetType() }, null) != null).ToArray();
+            if (receivers.Length == 0) Debug.LogError($"SendMessage {methodName} has no receiver on {name}!");
+            foreach (var c in receivers) Messages.Send(c, methodName, false, value);
+        }
         public void SendMessage(string methodName)
         {
             var receivers = components.Where(c => c is MonoBehaviour && Messages.Find(c.GetType(), methodName) != null).ToArray();

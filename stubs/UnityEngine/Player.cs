@@ -28,7 +28,7 @@ namespace UnityEngine
             Input.mouse = false;
             Debug.errors.Clear();
             AudioSource.played.Clear();
-            NativeHost.calls.Clear();
+            NativeHost.Reset();
             GUILayout.labels.Clear();
             Application.persistentDataPath = dataFolder;
             PlayerPrefs.Reload();
@@ -123,6 +123,14 @@ namespace UnityEngine
             Step();
         }
 
+        // text typed into the active input field named `name`
+        public static void Type(string name, string text)
+        {
+            var field = GameObject.Find(name)?.GetComponent<UI.InputField>() ?? throw new InvalidOperationException($"no active input field {name}");
+            field.text = text;
+            Step();
+        }
+
         public static void Key(KeyCode key)
         {
             Input.keysDown.Add(key);
@@ -132,6 +140,7 @@ namespace UnityEngine
         // the app sent to the background and back, or closed
         public static void Pause(bool paused)
         {
+            NativeHost.activity.Paused(paused);
             foreach (var b in Scene.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList())
             {
                 Messages.Send(b, "OnApplicationPause", true, paused);
@@ -165,7 +174,15 @@ namespace UnityEngine
             if (blocks.Count > 0) sb.Append("board: ").AppendLine(string.Join(" ", blocks));
             Line(sb, "gui", GUILayout.labels);
             Line(sb, "sound", AudioSource.played);
-            Line(sb, "native", NativeHost.calls.Select(c => c.Length > 60 ? c.Substring(0, 60) + "…" : c).ToList());
+            var calls = NativeHost.calls.Select(c => c.Length > 60 ? c.Substring(0, 60) + "…" : c).ToList();
+            // repeated calls in a row show once with their count
+            var runs = new List<string>();
+            for (int i = 0, n; i < calls.Count; i += n)
+            {
+                for (n = 1; i + n < calls.Count && calls[i + n] == calls[i]; n++) { }
+                runs.Add(n > 1 ? $"{calls[i]} x{n}" : calls[i]);
+            }
+            Line(sb, "native", runs);
             AudioSource.played.Clear();
             NativeHost.calls.Clear();
             return sb.ToString();

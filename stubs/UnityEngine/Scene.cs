@@ -101,6 +101,7 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.time += Time.deltaTime;
+            NativeHost.activity.Tick();
             foreach (var b in Live()) if (!b.started) { b.started = true; Messages.Send(b, "Start", true); }
             foreach (var b in Live()) if (b.started) Messages.Send(b, "FixedUpdate", true);
             foreach (var b in Live()) if (b.started) Messages.Send(b, "Update", true);
