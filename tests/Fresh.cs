@@ -19,7 +19,7 @@ public abstract class Fresh : IDisposable
     }
 
     // a new process: the game's static singletons and callbacks are gone
-    static void Forget()
+    protected static void Forget()
     {
         Assembly game = typeof(Game).Assembly;
         foreach (Type t in game.GetTypes().Where(t => !t.ContainsGenericParameters && t != typeof(Scenes)))

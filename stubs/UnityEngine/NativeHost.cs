@@ -15,11 +15,26 @@ namespace UnityEngine
     {
         internal static NativeHost activity = new NativeHost();
         internal static List<string> calls = new List<string>();
+        // every call since the reset: "<code> <message>"
+        public static IReadOnlyList<string> Calls => calls;
 
         // products a test has bought on the store (the stand-in itself never grants one)
         public static HashSet<string> owned = new HashSet<string>();
-        readonly Dictionary<string, string> cloud = new Dictionary<string, string>();
-        bool registered;
+        // the host's own storage (sign-in and cloud save), kept on the device beside the game's data
+        class Stored
+        {
+            public bool registered;
+            public Dictionary<string, string> cloud = new Dictionary<string, string>();
+        }
+        Stored stored;
+        static string StoreFile => System.IO.Path.Combine(Application.persistentDataPath, "native-host.json");
+        Stored Store => stored ??= System.IO.File.Exists(StoreFile)
+            ? Newtonsoft.Json.JsonConvert.DeserializeObject<Stored>(System.IO.File.ReadAllText(StoreFile)) : new Stored();
+        void Save()
+        {
+            System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+            System.IO.File.WriteAllText(StoreFile, Newtonsoft.Json.JsonConvert.SerializeObject(Store));
+        }
         readonly List<(int frame, string message)> pending = new List<(int, string)>();
 
         internal static void Reset()
@@ -77,19 +92,21 @@ namespace UnityEngine
                 case 1538: Later(1, type, string.Join("|", owned)); return "";
                 case 2048: case 2049: Later(1, type, "1"); return "";
                 case 2050: case 2051: Later(1, type, "true"); return "";
-                case 2304: return cloud.TryGetValue(msg, out var v) ? v : "";
+                case 2304: return Store.cloud.TryGetValue(msg, out var v) ? v : "";
                 case 2305:
                     var m = Regex.Match(msg, "^\\{\"KEY\":\"(.*?)\",\"VALUE\":(\"(.*)\"|(.*))\\}$");
-                    if (m.Success) cloud[m.Groups[1].Value] = m.Groups[3].Success ? m.Groups[3].Value : m.Groups[4].Value;
+                    if (m.Success) Store.cloud[m.Groups[1].Value] = m.Groups[3].Success ? m.Groups[3].Value : m.Groups[4].Value;
+                    Save();
                     return "";
-                case 8704: return registered ? "true" : "false";
+                case 8704: return Store.registered ? "true" : "false";
                 case 8705:
                     bool ok = Regex.IsMatch(msg, "\"username\":\"[^\"]+\"") && Regex.IsMatch(msg, "\"idCardNumber\":\"[0-9]{17}[0-9Xx]\"");
-                    registered |= ok;
+                    Store.registered |= ok;
+                    Save();
                     Later(1, type, ok ? "true" : "-2");
                     return "";
                 case 8706: return "0";
-                case 8707: registered = false; return "";
+                case 8707: Store.registered = false; Save(); return "";
                 default: return "";
             }
         }
