@@ -50,8 +50,11 @@ public static class Scenes
     {
         _made.Clear();
         GameObject cameras = Obj("Cameras", null, false);
+        // the canvas is drawn by the UI camera at 0.06008 world units a pixel, the scale the
+        // game's proportions (GameFrameAdaptation) are measured against
         Camera uiCamera = Add<Camera>(Obj("UICamera", cameras.transform));
-        uiCamera.orthographicSize = Screen.height / 2f;
+        uiCamera.orthographicSize = Screen.height / 2f * 0.06008f;
+        uiCamera.transform.position = new Vector3(0, 0, -20);
         Camera gameCamera = Add<Camera>(Obj("GameCamera", cameras.transform));
         gameCamera.orthographicSize = 20;
         gameCamera.tag = "MainCamera";
@@ -60,6 +63,7 @@ public static class Scenes
         // the canvas: 720 x 1280 units, one unit a pixel, centred on the UI camera
         GameObject canvas = Obj("Canvas", null, false, true);
         ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+        canvas.transform.localScale = Vector3.one * 0.06008f;
         Add<CanvasScaler>(canvas).referenceResolution = new Vector2(720, 1280);
         UIManager ui = Add<UIManager>(canvas);
         ui.LandscapePrefabs = Enumerable.Range(1, 3).Select(i => Player.Asset(Obj("LandscapeImg (" + i + ")", null, true, true))).ToArray();
@@ -107,6 +111,13 @@ public static class Scenes
 
         lyDDaily daily = canvas.GetComponentsInChildren<lyDDaily>(true)[0];
         daily.DailyItems = Enumerable.Range(1, 7).Select(d => Add<DailyItem>(Obj("Day" + d, daily.transform, true, true))).ToArray();
+        GameObject hand = HowToPlay();
+        LyFailed failed = canvas.GetComponentsInChildren<LyFailed>(true)[0];
+        failed._obj_howToPlay = hand;
+        Prop(failed.transform, "Backward", out failed.tx_pBackward, out failed.BackTimesRedPoint, out Image _);
+        canvas.GetComponentsInChildren<LyLevels>(true)[0].ObjHowToPlay = hand;
+        plant.HowToPlayPrefab = hand;
+        game._obj_howToPlay = hand;
         GameHud(game);
         MainMenu(main);
         Board(world, game);
@@ -132,7 +143,6 @@ public static class Scenes
         game.AdsBtnText = Shadowed("AdsBtnText", game.AdsButton.transform);
         game.DiamondNumText = Add<Text>(Obj("DiamondNumText", game.PnOverUI.transform, true, true));
         game.TitleText = Add<Text>(Obj("TitleText", game.PnOverUI.transform, true, true));
-        game._obj_howToPlay = HowToPlay();
         Prop(game.transform, "Backward", out game.tx_pBackward, out game.BackTimesRedPoint, out game.im_backward);
         Prop(game.transform, "Hint", out game.tx_pHint, out game.HintTimesRedPoint, out game.im_hint);
         Prop(game.transform, "Solve", out game.tx_pSlove, out game.SolveTimesRedPoint, out game.im_solve);
@@ -314,7 +324,8 @@ public static class Scenes
     /// </summary>
     static void Fill()
     {
-        List<Component> all = _made.SelectMany(g => AllOf(g)).ToList();
+        // prefabs made by hand keep their empty references, as the prefab assets do
+        List<Component> all = _made.Where(g => g.activeInHierarchy || !g.activeSelf).SelectMany(g => AllOf(g)).ToList();
         Queue<(Component, int)> todo = new Queue<(Component, int)>(all.Where(c => c.GetType().Namespace == null).Select(c => (c, 0)));
         while (todo.Count > 0)
         {
@@ -360,9 +371,13 @@ public static class Scenes
                             Player.Asset(go);
                             go.SetActive(true);
                         }
-                        if (typeof(Selectable).IsAssignableFrom(ft))
+                        if (typeof(Selectable).IsAssignableFrom(ft) || ft == typeof(GameObject) && (f.Name.EndsWith("Btn") || f.Name.EndsWith("Button")))
                         {
                             go.AddComponent<Image>();
+                            if (ft == typeof(GameObject))
+                            {
+                                go.AddComponent<Button>();
+                            }
                         }
                         Component c = ft == typeof(GameObject) || typeof(Transform).IsAssignableFrom(ft) ? go.transform : go.AddComponent(ft);
                         f.SetValue(owner, ft == typeof(GameObject) ? (object)go : c);

@@ -42,6 +42,35 @@ public abstract class Fresh : IDisposable
 
     protected static T Active<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
 
+    // level n opened from the main menu's start button, with the levels before it won
+    protected void PlayLevel(int n)
+    {
+        if (n > 1)
+        {
+            DataBase.WriteIntConfig("levels", n - 1);
+        }
+        Launch();
+        if (n > 1)
+        {
+            Player.Press("LyMain.OnClickStart");
+            Player.Wait(2.5f);
+        }
+    }
+
+    // the board's cells as "x,y:type", from the blocks in play
+    protected static string Cells() => string.Join(" ", UnityEngine.Object.FindObjectsOfType<Block>()
+        .Where(b => !b._isRemove && b.transform.parent == Game.Instance._blocksPool._ballsParent)
+        .Select(b => $"{b.Info.x},{b.Info.y}:{b.Info.type}").OrderBy(c => c));
+
+    // a swipe that starts on the block at cell (x, y) of the board
+    protected static void Fold(int x, int y, string direction)
+    {
+        Block block = UnityEngine.Object.FindObjectsOfType<Block>().First(b => !b._isRemove && b.Info.x == x && b.Info.y == y && b.transform.parent == Game.Instance._blocksPool._ballsParent);
+        Vector3 p = Camera.main.WorldToScreenPoint(block.transform.position);
+        Player.Swipe(p.x, p.y, direction);
+        Player.Wait(1);
+    }
+
     public void Dispose()
     {
         Player.Reset(dataFolder);
