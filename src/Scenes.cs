@@ -120,6 +120,7 @@ public static class Scenes
         game._obj_howToPlay = hand;
         GameHud(game);
         MainMenu(main);
+        LevelsBrowser(canvas.GetComponentsInChildren<LyLevels>(true)[0]);
         Board(world, game);
         Fill();
         Wake();
@@ -137,7 +138,7 @@ public static class Scenes
         Add<Image>(game.SuperimposedImg);
         game.PlantButton = Button("PlantButton", game.PnOverUI.transform);
         Add<Animator>(game.PlantButton.gameObject).runtimeAnimatorController = Ctrl(Clip("in", 0.33f), Clip("out", 0.33f), Clip("jump", 0.5f));
-        game.NextLevelBtn = Obj("NextLevelBtn", game.PnOverUI.transform, true, true).transform;
+        game.NextLevelBtn = Obj("NextLevelBtn", Obj("NextLevelHolder", game.PnOverUI.transform, true, true).transform, true, true).transform;
         game.NextLevelBtnText = Shadowed("NextLevelBtnText", game.NextLevelBtn);
         game.AdsButton = Button("AdsButton", game.PnOverUI.transform);
         game.AdsBtnText = Shadowed("AdsBtnText", game.AdsButton.transform);
@@ -173,6 +174,36 @@ public static class Scenes
             Obj("Current", progress.transform, false, true);
             return progress;
         }).ToArray();
+    }
+
+    // the two lists of the levels screen: sections (1115 units a row) and levels (three a row)
+    static void LevelsBrowser(LyLevels levels)
+    {
+        levels.scr_sections = Scroll<ItemSection>(levels, "Sections", 1000, 115);
+        ItemSection section = (ItemSection)levels.scr_sections.obj_item;
+        section._imgStatus = Add<Image>(Obj("ImgStatus", section.transform, true, true));
+        Obj("Crown", section._imgStatus.transform, true, true);
+        Add<Animator>(section._imgStatus.gameObject).runtimeAnimatorController = Ctrl(Clip("show", 1f, "AnimEnd"));
+        Add<CrownAnimEnd>(section._imgStatus.gameObject);
+        section._Lock = Obj("Lock", section.transform, false, true);
+        Obj("Open", section._Lock.transform, false, true);
+        Add<Animator>(section._Lock).runtimeAnimatorController = Ctrl(Clip("show", 1.833f));
+        levels.scr_levels = Scroll<ItemLevel>(levels, "Levels", 200, 30);
+    }
+
+    static ScrollView Scroll<T>(LyLevels levels, string name, float height, float gap) where T : ScrollItem
+    {
+        ScrollView scroll = Add<ScrollView>(Obj(name, levels.transform, false, true));
+        scroll.trans_content = (RectTransform)Obj("Content", scroll.transform, true, true).transform;
+        T item = Add<T>(Obj("Item", scroll.trans_content, true, true));
+        item.ITEM_HEIGHT = height;
+        item.ITEM_GAP = gap;
+        item._scrollView = scroll;
+        item._rTrans_me = (RectTransform)item.transform;
+        item._myAnimator = Add<Animator>(item.gameObject);
+        item._myAnimator.runtimeAnimatorController = Ctrl(Clip("in", 0.33f), Clip("out", 0.33f, "OnAnimOutFinished"));
+        scroll.obj_item = item;
+        return scroll;
     }
 
     static GameObject HowToPlay()
