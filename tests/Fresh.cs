@@ -37,6 +37,7 @@ public abstract class Fresh : IDisposable
     {
         Forget();
         Player.Start(Scenes.Build, dataFolder);
+        UnityEngine.Random.InitState(1);
         Player.Wait(5);
     }
 

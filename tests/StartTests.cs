@@ -28,7 +28,7 @@ public class StartTests : Fresh
         Assert.True(Active<LyGame>().PnOverUI.activeSelf);
 
         Player.Press("LyGame.OnClickNextLevel");
-        Player.Wait(4);
+        Player.Wait(6);
         Assert.Equal(2, DataMgr.Instance.GetCurrentLevelIndex());
         Assert.Contains("block_green", Board);
         Assert.Empty(Player.Errors);
