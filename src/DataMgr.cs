@@ -82,6 +82,8 @@ public class DataMgr : DataBase
     public override void Create(string version = CurVersion)
     {
         base.Create(version);
+        // Each launch records the day played; a new day makes the daily reward available again.
+        TotalPlayedDay();
     }
 
     public override void MigrateCofig(string dataVersion)

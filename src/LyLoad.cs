@@ -82,7 +82,29 @@ public class LyLoad : MonoBehaviour
         gameObject.SetActive(false);
     }
 
+    /// <summary>
+    /// Plays the rewarded video of the layer's V_NODE (the v_ node named after it, as "getCoin" for
+    /// v_getCoin) behind this overlay. A result that arrives after the overlay was closed by hand
+    /// is dropped, since DisableSelf already cancelled the video.
+    /// </summary>
     public void OnClickVideo(XLayer layer)
     {
+        if (layer._isWatchVideo) return;
+        layer._isWatchVideo = true;
+        string node = System.Array.Find(System.Enum.GetNames(typeof(TGCOPSNode)), n => n.StartsWith("v_") && n.EndsWith(layer.V_NODE, System.StringComparison.OrdinalIgnoreCase));
+        ShowLoadingUi(layer);
+        EldaRaSDK.AdVideoShow(node, (TGResultAdType success) =>
+        {
+            if (!gameObject.activeSelf) return;
+            HideLoadingUi();
+            if (success == TGResultAdType.success)
+            {
+                layer.OnVideoFinished();
+            }
+            else
+            {
+                layer.OnCloseVideoEvent();
+            }
+        });
     }
 }

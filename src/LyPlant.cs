@@ -634,7 +634,7 @@ public class LyPlant: XLayer {
         }
         // This calls a method by its string name after one second, so renaming that method breaks
         // the call without any compile error.
-        Invoke("InquireNode", 1f);
+        Invoke("InquireAdvNodeAndShowAdv", 1f);
     }
     /// <summary>
     /// 创建添加经验值的特效

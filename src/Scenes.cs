@@ -394,7 +394,8 @@ public static class Scenes
                             f.SetValue(owner, same[0]);
                             continue;
                         }
-                        bool prefab = f.Name.ToLower().Contains("prefab") || f.Name.ToLower().Contains("prefeb");
+                        // prefabs: fields named so, and the coin a coin effect copies
+                        bool prefab = f.Name.ToLower().Contains("prefab") || f.Name.ToLower().Contains("prefeb") || owner is ShowCoinEffect;
                         bool ui = owner.transform is RectTransform;
                         GameObject go = Obj(f.Name, prefab ? null : owner.transform, ft != typeof(GameObject), ui);
                         if (prefab)

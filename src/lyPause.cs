@@ -44,6 +44,12 @@ public class lyPause : XLayer
         base.OnAnimEnterFinish();
     }
 
+    // The banner is taken down while the game is paused.
+    void RemoveAds()
+    {
+        EldaRaSDK.AdBanner(false);
+    }
+
     public override void OnAnimCloseFinish()
     {
         base.OnAnimCloseFinish();

@@ -68,10 +68,12 @@ namespace UnityEngine
             var target = Scene.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
                 .OfType<Behaviour>().FirstOrDefault(c => c.enabledNow && c.GetType().Name == typeName)
                 ?? throw new InvalidOperationException($"no active {typeName}");
+            int given = arg == null ? 0 : 1;
             var m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1))
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= given && x.GetParameters().Skip(given).All(p => p.HasDefaultValue))
                 ?? throw new InvalidOperationException($"{typeName} has no public {method}");
-            object[] args = arg == null ? new object[0] : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+            object[] args = m.GetParameters().Select((p, i) => i < given
+                ? Convert.ChangeType(arg, p.ParameterType, System.Globalization.CultureInfo.InvariantCulture) : p.DefaultValue).ToArray();
             try { m.Invoke(target, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             Step();
