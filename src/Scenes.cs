@@ -121,8 +121,11 @@ public static class Scenes
         GameHud(game);
         MainMenu(main);
         LevelsBrowser(canvas.GetComponentsInChildren<LyLevels>(true)[0]);
+        Plant(plant);
         Board(world, game);
         Fill();
+        Add<Image>(plant.PropPrefab.gameObject);
+        Add<Button>(plant.PropPrefab.gameObject);
         Wake();
     }
 
@@ -204,6 +207,27 @@ public static class Scenes
         item._myAnimator.runtimeAnimatorController = Ctrl(Clip("in", 0.33f), Clip("out", 0.33f, "OnAnimOutFinished"));
         scroll.obj_item = item;
         return scroll;
+    }
+
+    // the plant screen: the plant's image, its water (held down) and upgrade buttons, and the
+    // effect prefabs it picks by level
+    static void Plant(LyPlant plant)
+    {
+        plant.PlantTran = Add<Image>(Obj("Plant", plant.transform, true, true)).transform;
+        plant.UpGradePower = Button("UpGradePower", plant.transform).gameObject;
+        plant.UpGradePower.SetActive(false);
+        Add<LongPressGrade>(plant.UpGradePower).LyPlant = plant;
+        plant.UpGradeDaimond = Button("UpGradeDaimond", plant.transform).gameObject;
+        plant.UpGradeDaimond.SetActive(false);
+        plant.EnergyEffects = Enumerable.Range(0, 4).Select(i =>
+        {
+            EnergyEffect effect = Add<EnergyEffect>(Player.Asset(Obj("EnergyEffect" + i, null, true, true)));
+            effect.Index = i;
+            effect.LeftBansTrans = Obj("Left", effect.transform, true, true).transform;
+            effect.RightBansTrans = Obj("Right", effect.transform, true, true).transform;
+            return effect;
+        }).ToArray();
+        plant.UpgradeEffects = Enumerable.Range(1, 3).Select(i => Add<AutoRemove>(Player.Asset(Obj("e_plant_upgrade" + i, null, true, true)))).ToArray();
     }
 
     static GameObject HowToPlay()
