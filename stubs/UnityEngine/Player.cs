@@ -60,20 +60,31 @@ namespace UnityEngine
 
         public static string[] Errors => Debug.errors.ToArray();
 
-        // calls a public handler `Type.Method` on an active, enabled component, as its button would
+        // the active, enabled components of a type, as they read on the screen: top to bottom, left to right
+        static IEnumerable<Behaviour> ActiveOf(string typeName) =>
+            Scene.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Behaviour>()
+                .Where(c => c.enabledNow && c.GetType().Name == typeName)
+                .OrderByDescending(c => Math.Round(c.transform.position.y, 3)).ThenBy(c => c.transform.position.x);
+
+        // calls a public handler `Type.Method` (`Type#N.Method`: the N-th such one on the screen, from 0) on an
+        // active, enabled component, as its button would; an argument of a component type names
+        // the active component (by type or object name) the button hands over
         public static void Press(string handler, string arg = null)
         {
             int dot = handler.LastIndexOf('.');
             string typeName = handler.Substring(0, dot), method = handler.Substring(dot + 1);
-            var target = Scene.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
-                .OfType<Behaviour>().FirstOrDefault(c => c.enabledNow && c.GetType().Name == typeName)
-                ?? throw new InvalidOperationException($"no active {typeName}");
+            int hash = typeName.IndexOf('#'), nth = hash < 0 ? 0 : int.Parse(typeName.Substring(hash + 1));
+            if (hash >= 0) typeName = typeName.Substring(0, hash);
+            var target = ActiveOf(typeName).Skip(nth).FirstOrDefault() ?? throw new InvalidOperationException($"no active {typeName}");
             int given = arg == null ? 0 : 1;
             var m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= given && x.GetParameters().Skip(given).All(p => p.HasDefaultValue))
                 ?? throw new InvalidOperationException($"{typeName} has no public {method}");
-            object[] args = m.GetParameters().Select((p, i) => i < given
-                ? Convert.ChangeType(arg, p.ParameterType, System.Globalization.CultureInfo.InvariantCulture) : p.DefaultValue).ToArray();
+            object[] args = m.GetParameters().Select((p, i) => i >= given ? p.DefaultValue
+                : typeof(Component).IsAssignableFrom(p.ParameterType)
+                    ? Scene.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).FirstOrDefault(c => p.ParameterType.IsInstanceOfType(c) && (c.GetType().Name == arg || c.name == arg))
+                        ?? throw new InvalidOperationException($"no active {arg}")
+                    : Convert.ChangeType(arg, p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
             try { m.Invoke(target, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             Step();
