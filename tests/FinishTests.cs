@@ -165,10 +165,9 @@ public class FinishTests : Fresh
         Assert.True(Game.Instance.GAME_PLAYING);
     }
 
-    [Fact]
-    public void AfterFiveFailsInALevelTheSharePopupOpensAtMostThreeTimesInAll()
+    // level 11 lost five times (each taken back) and then won
+    static void FailFiveTimesThenWin()
     {
-        PlayLevel(11);
         for (int i = 0; i < 5; i++)
         {
             Fold(0, 0, "up");
@@ -179,6 +178,13 @@ public class FinishTests : Fresh
         Fold(0, 0, "right");
         Fold(0, 0, "up");
         Player.Wait(1);
+    }
+
+    [Fact]
+    public void AfterFiveFailsInALevelTheSharePopupOpensAtMostThreeTimesInAll()
+    {
+        PlayLevel(11);
+        FailFiveTimesThenWin();
         Assert.NotNull(Active<LyShare>());
         Player.Press("LyShare.OnClickShare");
         Assert.Contains(NativeHost.Calls, c => c.StartsWith("516 "));
@@ -190,16 +196,7 @@ public class FinishTests : Fresh
         DataMgr.Instance.SetCloseShareWinTimes();
         DataMgr.Instance.SetCloseShareWinTimes();
         PlayLevel(11);
-        for (int i = 0; i < 5; i++)
-        {
-            Fold(0, 0, "up");
-            Fold(0, 0, "right");
-            Player.Press("LyFailed.OnClickReverse");
-            Player.Wait(2);
-        }
-        Fold(0, 0, "right");
-        Fold(0, 0, "up");
-        Player.Wait(1);
+        FailFiveTimesThenWin();
         Assert.Null(Active<LyShare>());
     }
 
