@@ -127,8 +127,7 @@ namespace DG.Tweening
         }
         public static Tweener Float(float from, float to, float duration, TweenCallback<float> onVirtualUpdate)
         {
-            float value = from;
-            return new TweenerCore<float, float, FloatOptions>(() => from, x => { value = x; onVirtualUpdate(x); }, _ => to, (a, b, t) => a + (b - a) * t, duration);
+            return new TweenerCore<float, float, FloatOptions>(() => from, x => onVirtualUpdate(x), _ => to, (a, b, t) => a + (b - a) * t, duration);
         }
     }
 

@@ -52,7 +52,7 @@ namespace UnityEngine
     {
         [NonSerialized] internal List<Component> components = new List<Component>();
         [NonSerialized] internal bool keep, asset;
-        bool _active = true;
+        internal bool _active = true;
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
         public GameObject(string name, params Type[] components) : this(name, true)
@@ -191,7 +191,7 @@ namespace UnityEngine
             }
             return t;
         }
-        // the objects of this hierarchy, parents first; `active` keeps only those active in the hierarchy now
+        // the objects of this hierarchy, parents first; unless `all`, only those whose chain from here is active
         internal IEnumerable<GameObject> Walk(bool all)
         {
             yield return gameObject;

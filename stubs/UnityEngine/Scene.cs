@@ -168,8 +168,7 @@ namespace UnityEngine
             return copy;
         }
 
-        static void SetActiveQuiet(GameObject g, bool value) =>
-            typeof(GameObject).GetField("_active", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(g, value);
+        static void SetActiveQuiet(GameObject g, bool value) => g._active = value;
 
         static GameObject Build(GameObject src, Dictionary<Object, Object> map)
         {
