@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -380,7 +379,7 @@ public static class Scenes
     static void Fill()
     {
         // prefabs made by hand keep their empty references, as the prefab assets do
-        List<Component> all = _made.Where(g => g.activeInHierarchy || !g.activeSelf).SelectMany(g => AllOf(g)).ToList();
+        List<Component> all = _made.Where(g => g.activeInHierarchy || !g.activeSelf).SelectMany(g => g.GetComponentsInChildren<Component>(true)).ToList();
         Queue<(Component, int)> todo = new Queue<(Component, int)>(all.Where(c => c.GetType().Namespace == null).Select(c => (c, 0)));
         while (todo.Count > 0)
         {
@@ -445,11 +444,6 @@ public static class Scenes
                 }
             }
         }
-    }
-
-    static IEnumerable<Component> AllOf(GameObject root)
-    {
-        return root.GetComponentsInChildren<Component>(true);
     }
 
     // turns the scene's roots on, in the order they were made: Awake and OnEnable run as a scene load sends them

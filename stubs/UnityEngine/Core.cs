@@ -223,7 +223,6 @@ namespace UnityEngine
                 if (value) Activate(); else Deactivate();
             }
         }
-        public bool isActiveAndEnabled => enabledNow;
         internal override void Activate()
         {
             if (destroyed || !gameObject.activeInHierarchy) return;
@@ -246,8 +245,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { foreach (var c in Scene.coroutines) if (c.stack.Contains(routine)) c.done = true; }
         public void StopAllCoroutines() { foreach (var c in Scene.coroutines) if (c.owner == this) c.done = true; }
         public void Invoke(string methodName, float time) => Scene.invokes.Add((this, methodName, Time.time + time));
-        public void CancelInvoke() => Scene.invokes.RemoveAll(i => i.owner == this);
-        public bool IsInvoking(string methodName) => Scene.invokes.Any(i => i.owner == this && i.name == methodName);
     }
 
     public sealed class Coroutine

@@ -41,7 +41,6 @@ namespace UnityEngine
         public override int GetHashCode() => HashCode.Combine(x, y, z);
         public float sqrMagnitude => x * x + y * y + z * z;
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
         public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
     }
 
@@ -97,7 +96,6 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int value) => Math.Abs(value);
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
-        public static float Clamp01(float f) => f < 0 ? 0 : f > 1 ? 1 : f;
         internal static float Repeat(float deg) { deg %= 360; return deg < 0 ? deg + 360 : deg; }
     }
 

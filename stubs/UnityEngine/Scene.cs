@@ -232,7 +232,6 @@ namespace UnityEngine
     public class Time
     {
         public static float deltaTime => 1f / 60f;
-        public static float unscaledDeltaTime => deltaTime;
         public static float fixedDeltaTime { get; set; } = 1f / 60f;
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
