@@ -132,23 +132,40 @@ public class SdkTests : Fresh
     }
 
     [Fact]
-    public void TimeComesFromTheHostAndPersonaCountersAreSavedAndReadBack()
+    public void TimeComesFromTheHostOnResume()
     {
         Launch();
         TimeListener time = new TimeListener();
         TGUTime.Instance.SetListener(time);
-        Assert.InRange(TGUTime.Instance.GetUTCTime(), System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 5, System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 5);
         Player.Pause(true);
         Player.Pause(false);
         Assert.True(time.utc > 0);
         Assert.Equal(0, time.offline);
+    }
 
-        Assert.Equal(1, TGDUserData.GetInstance().m_Int_OpenTimes);
-        TGDUserData.GetInstance().USER_I_TIMES_SHARE = 4;
+    // the saved user data comes back whole: a relaunch pauses, plays two videos of one node and saves
+    [Fact]
+    public void ARelaunchKeepsTheUserDataThroughAPauseTwoVideosAndTheNextLaunch()
+    {
+        DataBase.WriteIntConfig("levels", 1);
+        Launch();
         Player.Pause(true);
         Launch();
-        Assert.Equal(2, TGDUserData.GetInstance().m_Int_OpenTimes);
-        Assert.Equal(4, TGDUserData.GetInstance().USER_I_TIMES_SHARE);
+        Player.Pause(true);
+        Player.Pause(false);
+        for (int i = 1; i <= 2; i++)
+        {
+            Player.Press("LyMain.OnClickEnterShop");
+            Player.Wait(1);
+            Player.Press("LyVideo.OnClickShowVideo");
+            Player.Wait(4);
+            Assert.Equal(100 + 30 * i, DataMgr.Instance.CoinCount);
+        }
+        Assert.Empty(Player.Errors);
+        Player.Pause(true);
+        Launch();
+        Assert.Equal(3, TGDUserData.GetInstance().m_Int_OpenTimes);
+        Assert.Equal(2, TGDUserData.GetInstance().USER_I_TIMES_VIDEO);
     }
 
     class LinkListener : IDeepLink

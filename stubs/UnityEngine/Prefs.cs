@@ -1,6 +1,7 @@
 // Stand-in for Unity's PlayerPrefs (kept in memory, saved to a file in Application.persistentDataPath)
 // and JsonUtility (Unity's rules: public and [SerializeField] fields, lists, arrays, nested serializable
-// classes; a missing string reads "", a missing list empty; no constructor is run), on Newtonsoft.Json.
+// classes; the parameterless constructor runs, so fields the JSON doesn't hold keep their initial values;
+// a string or list still null reads "" or empty), on Newtonsoft.Json.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -88,14 +89,16 @@ namespace UnityEngine
             NullValueHandling = NullValueHandling.Ignore,
         };
 
-        // a new object as Unity fills it: no constructor, "" for strings, empty lists, nested objects made
+        // a new object as Unity fills it: its parameterless constructor (when it has one), then "" for strings,
+        // empty lists and nested objects where a field is still null
         static object Create(Type type, int depth)
         {
-            object o = RuntimeHelpers.GetUninitializedObject(type);
+            object o = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+                ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || !(f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)) continue;
+                    if (f.IsNotSerialized || !(f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) || f.GetValue(o) != null) continue;
                     Type ft = f.FieldType;
                     if (ft == typeof(string)) f.SetValue(o, "");
                     else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
