@@ -39,7 +39,7 @@ while ((line = Console.ReadLine()) != null)
             default: Console.WriteLine("unknown command"); continue;
         }
     }
-    catch (Exception e) when (e is InvalidOperationException || e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+    catch (Exception e) when (e is InvalidOperationException || e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is InvalidCastException)
     {
         Console.WriteLine("error: " + e.Message);
     }

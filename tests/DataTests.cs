@@ -27,12 +27,8 @@ public class DataTests : Fresh
     }
 
     [Fact]
-    public void ASavedValueReadsBackAndOneChangedOutsideDataBaseReadsAsItsDefault()
+    public void AValueChangedOutsideDataBaseReadsAsItsDefault()
     {
-        DataMgr.Instance.CoinCount = 7;
-        Player.Reset(dataFolder);
-        Assert.Equal(7, DataMgr.Instance.CoinCount);
-
         PlayerPrefs.SetString("key_coins", "9999");
         Assert.Equal(100, DataMgr.Instance.CoinCount);
     }

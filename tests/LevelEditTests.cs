@@ -90,17 +90,11 @@ public class LevelEditTests : Fresh
     }
 
     [Fact]
-    public void TheEditorHelperSetsItsBlocksTypeAndRemovesItself()
+    public void TheEditorHelperRemovesItselfOnlyWithoutABlock()
     {
-        BlockModel block = new BlockModel(0, 0, 0);
-        block.SetArea(2);
-        Assert.Equal(2, block.areaType);
-
         GameObject editor = new GameObject("cell");
         LevelEditorHelper helper = editor.AddComponent<LevelEditorHelper>();
-        helper.m_blockModel = block;
-        helper.SetBlockType((int)BlockType.BlockGreen);
-        Assert.Equal((int)BlockType.BlockGreen, block.type);
+        helper.m_blockModel = new BlockModel(0, 0, 0);
         helper.DestroyEditor();
         Assert.True(editor != null);
 

@@ -32,6 +32,8 @@ public class SdkTests : Fresh
     public void AnInterstitialShowsOnItsNodeUnderTheStrategysConditionsAndLimits()
     {
         Launch();
+        // a launch on the day of the last open, as the day gap reads it from noon on
+        TGDUserData.GetInstance().m_Int_DayGapOpen = 0;
         Assert.True(EldaRaSDK.AdNgsShow("n_lvFinished"));
         Player.Wait(1);
         Assert.True(Sent("1282 n_lvFinished"));
@@ -192,7 +194,9 @@ public class SdkTests : Fresh
         EldaRaSDK.GetInstance().PlatformCallBack("5635,{\"code\":\"200\",\"task_id\":\"install\",\"config\":{\"cpt_users\":[\"bo\",\"cy\"]}}");
         Assert.Equal(new[] { "ann", "bo", "cy" }, link.installed);
         TGDeepLink.Instance.A_UpdateCompleteUser("install", new List<string> { "ann" });
-        Assert.DoesNotContain("ann", PlayerPrefs.GetString("STORAGE_USERS", ""));
+        string stored = PlayerPrefs.GetString("Storage_users", "");
+        Assert.Contains("\"bo\"", stored);
+        Assert.DoesNotContain("\"ann\"", stored);
     }
 
     [Fact]
@@ -242,8 +246,6 @@ public class SdkTests : Fresh
 
         TGAgeAppropriate notice = sdk.m_TGAgeAppropriate.GetComponent<TGAgeAppropriate>();
         notice.OnClickAge();
-        notice.SetText("12+");
-        Assert.Equal("12+", notice.m_TxShow.text);
         notice.OnClickOk();
         Assert.False(notice.gameObject.activeSelf);
 

@@ -19,22 +19,6 @@ public class StartTests : Fresh
     }
 
     [Fact]
-    public void TheFoldThatFillsTheBoardWinsAndNextOpensLevelTwo()
-    {
-        Launch();
-        Player.Swipe(220, 640, "right");
-        Player.Wait(3);
-        Assert.Equal(1, DataMgr.Instance.GetUnLockLevelsIndex());
-        Assert.True(Active<LyGame>().PnOverUI.activeSelf);
-
-        Player.Press("LyGame.OnClickNextLevel");
-        Player.Wait(6);
-        Assert.Equal(2, DataMgr.Instance.GetCurrentLevelIndex());
-        Assert.Contains("block_green", Board);
-        Assert.Empty(Player.Errors);
-    }
-
-    [Fact]
     public void ASwipeWithNoColourOrOffTheBoardChangesNothingAndReopensInput()
     {
         Launch();

@@ -1,20 +1,13 @@
-// Stand-in for Spine's Unity runtime (Spine, Spine.Unity): SkeletonGraphic keeps its skin and the
-// animations set on it; nothing is drawn.
-using System.Collections.Generic;
+// Stand-in for Spine's Unity runtime (Spine, Spine.Unity): SkeletonGraphic keeps its skin; the
+// animations set on it are taken and not played; nothing is drawn.
 using UnityEngine;
 
 namespace Spine
 {
-    public class TrackEntry
-    {
-        public string Animation;
-        public bool Loop;
-    }
+    public class TrackEntry { }
     public class AnimationState
     {
-        internal Dictionary<int, TrackEntry> tracks = new Dictionary<int, TrackEntry>();
-        public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop) =>
-            tracks[trackIndex] = new TrackEntry { Animation = animationName, Loop = loop };
+        public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop) => new TrackEntry();
     }
 }
 

@@ -193,10 +193,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         internal static List<string> played = new List<string>();
-        public AudioClip clip { get; set; }
-        public bool mute { get; set; }
-        public void Play() { if (clip != null && !mute) played.Add(clip.name); }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null && !mute) played.Add(clip.name); }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) played.Add(clip.name); }
     }
 
     public enum FontStyle { Normal = 0, Bold = 1 }

@@ -127,7 +127,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) =>
             transform.Walk(includeInactive).SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().ToArray();
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
 
         [NonSerialized] internal bool awoken;
         internal virtual void Activate() { }

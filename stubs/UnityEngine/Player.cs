@@ -25,7 +25,6 @@ namespace UnityEngine
             Time.time = 0;
             Time.frameCount = 0;
             Input.EndFrame();
-            Input.mouse = false;
             Debug.errors.Clear();
             AudioSource.played.Clear();
             NativeHost.Reset();
@@ -67,8 +66,7 @@ namespace UnityEngine
                 .OrderByDescending(c => Math.Round(c.transform.position.y, 3)).ThenBy(c => c.transform.position.x);
 
         // calls a public handler `Type.Method` (`Type#N.Method`: the N-th such one on the screen, from 0) on an
-        // active, enabled component, as its button would; an argument of a component type names
-        // the active component (by type or object name) the button hands over
+        // active, enabled component, as its button would, with the button's number, text or enum name argument
         public static void Press(string handler, string arg = null)
         {
             int dot = handler.LastIndexOf('.');
@@ -81,10 +79,8 @@ namespace UnityEngine
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= given && x.GetParameters().Skip(given).All(p => p.HasDefaultValue))
                 ?? throw new InvalidOperationException($"{typeName} has no public {method}");
             object[] args = m.GetParameters().Select((p, i) => i >= given ? p.DefaultValue
-                : typeof(Component).IsAssignableFrom(p.ParameterType)
-                    ? Scene.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).FirstOrDefault(c => p.ParameterType.IsInstanceOfType(c) && (c.GetType().Name == arg || c.name == arg))
-                        ?? throw new InvalidOperationException($"no active {arg}")
-                    : Convert.ChangeType(arg, p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, arg)
+                : Convert.ChangeType(arg, p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
             try { m.Invoke(target, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             Step();
@@ -94,7 +90,7 @@ namespace UnityEngine
         public static void Down(float x, float y)
         {
             Input.mousePosition = new Vector3(x, y, 0);
-            Input.mouse = Input.mouseDown = true;
+            Input.mouseDown = true;
             var cam = Camera.main;
             if (cam != null)
             {
@@ -106,7 +102,6 @@ namespace UnityEngine
         public static void Move(float x, float y) => Input.mousePosition = new Vector3(x, y, 0);
         public static void Up()
         {
-            Input.mouse = false;
             Input.mouseUp = true;
         }
 

@@ -258,12 +258,11 @@ namespace UnityEngine
     public class Input
     {
         internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        internal static bool mouse, mouseDown, mouseUp;
+        internal static bool mouseDown, mouseUp;
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
         public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
-        public static bool GetMouseButton(int button) => button == 0 && mouse;
         internal static void EndFrame() { keysDown.Clear(); mouseDown = mouseUp = false; }
     }
 
