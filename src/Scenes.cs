@@ -169,7 +169,8 @@ public static class Scenes
         main.MyPlantButton = Button("MyPlantButton", main.transform);
         Add<Animator>(main.MyPlantButton.gameObject).runtimeAnimatorController = Ctrl(Clip("in", 0.33f), Clip("out", 0.33f), Clip("jump", 0.5f));
         main.ProgressContent = Obj("ProgressContent", main.transform, true, true).transform;
-        main.Progresses = Enumerable.Range(1, 4).Select(i =>
+        // the progress bar: a mark for each level of the longest shipped section
+        main.Progresses = Enumerable.Range(1, 8).Select(i =>
         {
             GameObject progress = Obj("Progress" + i, main.ProgressContent, true, true);
             Obj("Done", progress.transform, true, true);

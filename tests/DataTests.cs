@@ -40,12 +40,12 @@ public class DataTests : Fresh
         data.ReSetCurrentLevel(1);
         Assert.Equal(2, data.GetCurrentLevelConfig().width);
         Assert.Equal(1, data.GetCurrentLevelConfig().height);
-        data.ReSetCurrentLevel(12);
+        data.ReSetCurrentLevel(16);
         LevelModel last = data.GetCurrentLevelConfig();
         data.ReSetCurrentLevel(40);
         Assert.Same(last, data.GetCurrentLevelConfig());
-        Assert.False(data.GetIsLastLevel(12));
-        Assert.True(data.GetIsLastLevel(13));
+        Assert.False(data.GetIsLastLevel(16));
+        Assert.True(data.GetIsLastLevel(17));
     }
 
     [Fact]
@@ -66,7 +66,7 @@ public class DataTests : Fresh
         DataMgr data = DataMgr.Instance;
         Assert.Equal(1, data.GetCurLevelInSection(4));
         Assert.Equal(2, data.GetCurLevelInSection(5));
-        Assert.Equal(3, data.GetCurLevelInSection(12));
+        Assert.Equal(2, data.GetCurLevelInSection(12));
         Assert.Equal(3, data.GetCurLevelInSection(13));
     }
 }

@@ -25,7 +25,7 @@ public class FinishTests : Fresh
         Assert.True(Hud.PnOverUI.activeSelf && Hud.NextLevelBtn.gameObject.activeSelf);
         Assert.Equal(5, DataMgr.Instance.GetUnLockLevelsIndex());
         Player.Wait(1);
-        Assert.Equal(0.25f, Hud.ProgressValueImage.fillAmount, 3);
+        Assert.Equal(0.125f, Hud.ProgressValueImage.fillAmount, 3);
         Player.Press("LyGame.OnClickNextLevel");
         Player.Wait(4);
         Assert.Equal(8, DataMgr.Instance.DiamondCount);
@@ -118,9 +118,10 @@ public class FinishTests : Fresh
     [Fact]
     public void AfterTheLastLevelTheEpisodePanelClosesToTheClearanceScreenAlsoFromTheMainMenu()
     {
-        PlayLevel(12);
-        Fold(0, 0, "right");
+        PlayLevel(16);
         Fold(0, 0, "up");
+        Fold(0, 0, "right");
+        Fold(0, 0, "right");
         Player.Wait(5);
         CompleteUI episode = Active<CompleteUI>();
         Assert.True(episode.CloseButton.activeSelf);
@@ -142,6 +143,22 @@ public class FinishTests : Fresh
         Player.Wait(1);
         Assert.NotNull(Active<lyClearance>());
         Assert.NotNull(Active<LyMain>());
+    }
+
+    [Fact]
+    public void TheThirdSectionsMiddleLevelsAreWonOneAfterTheOther()
+    {
+        PlayLevel(14);
+        Fold(0, 0, "right");
+        Fold(3, 0, "left");
+        Player.Wait(2);
+        Player.Press("LyGame.OnClickNextLevel");
+        Player.Wait(4);
+        Assert.Equal("0,0:2 1,1:3", Cells());
+        Fold(0, 0, "up");
+        Fold(1, 1, "down");
+        Player.Wait(2);
+        Assert.Equal(15, DataMgr.Instance.GetUnLockLevelsIndex());
     }
 
     [Fact]

@@ -15,13 +15,13 @@ public class MenuTests : Fresh
         LyMain main = Active<LyMain>();
         Assert.Equal("关卡 6", main._lvText._text.text);
         Assert.Equal("100", main.CoinText.text);
-        Assert.Equal(("Silver", "关卡 5~8", "Section 2"), (main.EpisodeText._text.text, main.LevelRangeText._text.text, main.PassText._text.text));
+        Assert.Equal(("Silver", "关卡 5~12", "Section 2"), (main.EpisodeText._text.text, main.LevelRangeText._text.text, main.PassText._text.text));
         Assert.True(main.LandscapeParent.Find("LandscapeImg (2)(Clone)").gameObject.activeSelf);
-        Assert.Equal(new[] { true, true, false, false }, main.Progresses.Select(p => p.activeSelf));
+        Assert.Equal(new[] { true, true, false, false, false, false, false, false }, main.Progresses.Select(p => p.activeSelf));
         Assert.Single(main.SurpriseLvParent.GetComponentsInChildren<SurpriseLvTip>());
         Assert.False(main.MyPlantButton.interactable);
         Assert.Same(main.Gray, main.MyPlantButton.image.material);
-        Assert.Equal("Reach Level 9", main.UnloadPlantLv._text.text);
+        Assert.Equal("Reach Level 13", main.UnloadPlantLv._text.text);
 
         DataMgr.Instance.IsUnlockPlantSys = 1;
         DataMgr.Instance.DiamondCount = 20;
@@ -73,7 +73,7 @@ public class MenuTests : Fresh
         sections[1].OnClickItem();
         Player.Wait(0.5f);
         ItemLevel[] levels = Object.FindObjectsOfType<ItemLevel>().OrderBy(l => l._listIndex).ToArray();
-        Assert.Equal(new[] { "5", "6", "7", "8" }, levels.Select(l => l._levels._text.text));
+        Assert.Equal(new[] { "5", "6", "7", "8", "9", "10", "11", "12" }, levels.Select(l => l._levels._text.text));
         Assert.Same(levels[0].sp_finished, levels[0]._imgStatus.sprite);
         Assert.Same(levels[1].sp_unlcok, levels[1]._imgStatus.sprite);
         Assert.Same(levels[2].sp_locked, levels[2]._imgStatus.sprite);

@@ -31,7 +31,15 @@ public class PlantTests : Fresh
 
         PlayerPrefs.DeleteAll();
         DataMgr.Instance.DiamondCount = 20;
-        DataBase.WriteIntConfig("levels", 13);
+        DataBase.WriteIntConfig("levels", 12);
+        Launch();
+        Assert.Equal("Reach Level 13", Active<LyMain>().UnloadPlantLv._text.text);
+        Player.Press("LyMain.OnClickStart");
+        Player.Wait(2.5f);
+        Fold(0, 0, "right");
+        Fold(0, 0, "up");
+        Player.Wait(3);
+        Assert.Equal(0, DataMgr.Instance.IsUnlockPlantSys);
         Launch();
         Assert.Equal((1, 0), (DataMgr.Instance.IsUnlockPlantSys, DataMgr.Instance.DiamondCount));
     }
@@ -122,7 +130,7 @@ public class PlantTests : Fresh
         Player.Wait(2.1f);
         Assert.Equal(power + 6, DataMgr.Instance.PowerCount);
 
-        DataBase.WriteIntConfig("levels", 9);
+        DataBase.WriteIntConfig("levels", 13);
         DataMgr.Instance.SetStartOffLineTime((Now - 600).ToString());
         Launch();
         LyDPower offline = Active<LyDPower>();
