@@ -17,6 +17,8 @@ public static class Scenes
 
     // objects made by hand in the scene being built; Fill reuses one where it is the only one of a type
     static List<GameObject> _made = new List<GameObject>();
+    // where Fill puts the blank object of a field that belongs under another object than its owner
+    static Dictionary<FieldInfo, Transform> _under = new Dictionary<FieldInfo, Transform>();
 
     static void Splash()
     {
@@ -36,7 +38,7 @@ public static class Scenes
         sdk.m_MaskLoading = Obj("MaskLoading", sdkCanvas.transform, false, true).transform;
         sdk.m_TGAgeIcon = Obj("TGAgeIcon", sdkCanvas.transform, false, true).transform;
         sdk.m_TGAgeAppropriate = Obj("TGAgeAppropriate", sdkCanvas.transform, false, true).transform;
-        Add<TGAgeAppropriate>(sdk.m_TGAgeAppropriate.gameObject);
+        Add<TGAgeAppropriate>(sdk.m_TGAgeAppropriate.gameObject).m_TxShow = Add<Text>(Obj("Tx_Show", sdk.m_TGAgeAppropriate, true, true));
         sdk.m_TGPrivacyPolicy = Obj("TGPrivacyPolicy", sdkCanvas.transform, false, true).transform;
         Add<TGPrivacyPolicy>(sdk.m_TGPrivacyPolicy.gameObject);
 
@@ -77,7 +79,9 @@ public static class Scenes
 
         // every layer starts inactive, in the order they are drawn
         LyMain main = Layer<LyMain>(canvas, "LyMain");
-        LyGame game = Layer<LyGame>(canvas, "LyGame");
+        // the game layer's out clip outlasts the waits its panel starts before it goes: the section
+        // end's hiding of the panel (0.5 s) and the plant unlock's charge (1.3 s)
+        LyGame game = Layer<LyGame>(canvas, "LyGame", 1.5f);
         Layer<LyLevels>(canvas, "LyLevels");
         Layer<lyClearance>(canvas, "lyClearance");
         Layer<LySetting>(canvas, "LySetting");
@@ -134,6 +138,21 @@ public static class Scenes
         Add<Animator>(game.BarLevel).runtimeAnimatorController = Ctrl(Clip("in", 0.33f), Clip("in1", 0.33f), Clip("out", 0.33f), Clip("out1", 0.33f));
         game.PnOverUI = Obj("PnOverUI", game.transform, false, true);
         Add<Animator>(game.PnOverUI).runtimeAnimatorController = Ctrl(Clip("out", 0.33f));
+        // the level-complete panel's own objects: its level bar, progress bar, plant bar and box
+        Transform panel = game.PnOverUI.transform;
+        game.CurLevelBarText = Shadowed("CurLevelBarText", panel);
+        game.GameProgress = Obj("GameProgress", panel, false, true);
+        game.ProgressValueImage = Add<Image>(Obj("ProgressValueImage", game.GameProgress.transform, true, true));
+        game.ProgressValue = Add<Text>(Obj("ProgressValue", game.GameProgress.transform, true, true));
+        game.UnlockPlantBar = Obj("UnlockPlantBar", panel, false, true);
+        game.UnlockPlantBarValue = Add<Image>(Obj("UnlockPlantBarValue", game.UnlockPlantBar.transform, true, true));
+        game.UnlockPlantText = Add<Text>(Obj("UnlockPlantText", game.UnlockPlantBar.transform, true, true));
+        game.OverUIBoxParent = Obj("OverUIBoxParent", panel, false, true);
+        game.OverUIBoxPos = Obj("OverUIBoxPos", game.OverUIBoxParent.transform, true, true).transform;
+        foreach (string field in new[] { "UpgradeImg", "AboutDiamond", "NoAdsButton", "NoIntoPlantUiButton", "CoinEffect", "BoxStarEffect", "PlantLock", "UnlockPlantEffect", "PassEffect", "DiamondEffect" })
+        {
+            _under[typeof(LyGame).GetField(field)] = panel;
+        }
         game.OpenBoxEffect = Add<SkeletonGraphic>(Obj("OpenBoxEffect", game.PnOverUI.transform, false, true));
         Add<Animator>(game.OpenBoxEffect.gameObject);
         game.SuperimposedImg = Obj("SuperimposedImg", game.transform, false, true);
@@ -146,9 +165,12 @@ public static class Scenes
         game.AdsBtnText = Shadowed("AdsBtnText", game.AdsButton.transform);
         game.DiamondNumText = Add<Text>(Obj("DiamondNumText", game.PnOverUI.transform, true, true));
         game.TitleText = Add<Text>(Obj("TitleText", game.PnOverUI.transform, true, true));
-        Prop(game.transform, "Backward", out game.tx_pBackward, out game.BackTimesRedPoint, out game.im_backward);
-        Prop(game.transform, "Hint", out game.tx_pHint, out game.HintTimesRedPoint, out game.im_hint);
-        Prop(game.transform, "Solve", out game.tx_pSlove, out game.SolveTimesRedPoint, out game.im_solve);
+        // the prop buttons, which the game shows and hides together
+        game.BottomBtns = Obj("BottomBtns", game.transform, false, true);
+        game.ScreenShotHideObjs = new[] { game.BottomBtns };
+        Prop(game.BottomBtns.transform, "Backward", out game.tx_pBackward, out game.BackTimesRedPoint, out game.im_backward);
+        Prop(game.BottomBtns.transform, "Hint", out game.tx_pHint, out game.HintTimesRedPoint, out game.im_hint);
+        Prop(game.BottomBtns.transform, "Solve", out game.tx_pSlove, out game.SolveTimesRedPoint, out game.im_solve);
     }
 
     // a prop button: its icon, the coin price under a holder, and the count badge with its text
@@ -329,10 +351,10 @@ public static class Scenes
         return block;
     }
 
-    static T Layer<T>(GameObject canvas, string name) where T : XLayer
+    static T Layer<T>(GameObject canvas, string name, float outLength = 0.33f) where T : XLayer
     {
         GameObject layer = Obj(name, canvas.transform, false, true);
-        Add<Animator>(layer).runtimeAnimatorController = Ctrl(Clip("in", 0.33f, "OnAnimEnterFinish"), Clip("out", 0.33f, "OnAnimCloseFinish"));
+        Add<Animator>(layer).runtimeAnimatorController = Ctrl(Clip("in", 0.33f, "OnAnimEnterFinish"), Clip("out", outLength, "OnAnimCloseFinish"));
         return Add<T>(layer);
     }
 
@@ -421,7 +443,7 @@ public static class Scenes
                         // prefabs: fields named so, and the coin a coin effect copies
                         bool prefab = f.Name.ToLower().Contains("prefab") || f.Name.ToLower().Contains("prefeb") || owner is ShowCoinEffect;
                         bool ui = owner.transform is RectTransform;
-                        GameObject go = Obj(f.Name, prefab ? null : owner.transform, ft != typeof(GameObject), ui);
+                        GameObject go = Obj(f.Name, prefab ? null : _under.TryGetValue(f, out Transform under) ? under : owner.transform, ft != typeof(GameObject), ui);
                         if (prefab)
                         {
                             Player.Asset(go);
@@ -455,5 +477,6 @@ public static class Scenes
             root.SetActive(true);
         }
         _made.Clear();
+        _under.Clear();
     }
 }

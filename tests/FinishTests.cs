@@ -31,6 +31,7 @@ public class FinishTests : Fresh
         Assert.Equal(8, DataMgr.Instance.DiamondCount);
         Assert.Equal(6, DataMgr.Instance.GetCurrentLevelIndex());
         Assert.Contains("0,0:3", Cells());
+        Assert.Equal("LyGame: 1 | 1 | 1 | 关卡 6 | " + DataMgr.Instance.CoinCount, Player.Print().Split('\n').Single(l => l.StartsWith("LyGame:")));
     }
 
     [Fact]
@@ -76,6 +77,18 @@ public class FinishTests : Fresh
         Player.Press("LyGame.OnClickNoIntoPlantUI");
         Player.Wait(2);
         Assert.Equal(6, DataMgr.Instance.GetCurrentLevelIndex());
+
+        // on a section's last level, the double claim's diamonds reach the price as the panel leaves
+        DataMgr.Instance.IsUnlockPlantSys = 0;
+        DataMgr.Instance.DiamondCount = 60;
+        PlayLevel(12);
+        Random.InitState(0);
+        Fold(0, 0, "right");
+        Fold(0, 0, "up");
+        Player.Wait(0.5f);
+        Player.Press("LyGame.OnClickNextLevel_Ads");
+        Player.Wait(6);
+        Assert.Equal((1, 76 - 65), (DataMgr.Instance.IsUnlockPlantSys, DataMgr.Instance.DiamondCount));
     }
 
     [Fact]
@@ -96,7 +109,7 @@ public class FinishTests : Fresh
     {
         PlayLevel(4);
         Fold(0, 0, "right");
-        Player.Wait(6);
+        Player.Wait(7);
         Assert.Null(Active<LyGame>());
         Assert.NotNull(Active<LyLevels>());
         Assert.Null(Active<CompleteUI>());

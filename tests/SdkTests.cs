@@ -11,7 +11,7 @@ public class SdkTests : Fresh
     public void ARewardedVideoPaysOnEachVideoNodeAndFailsWithoutAnItem()
     {
         Launch();
-        foreach (string node in new[] { "v_claimDiamond", "v_daily", "v_getCoin", "v_spin", "v_skipLevel", "v_power" })
+        foreach (string node in new[] { "v_claimBox", "v_claimDiamond", "v_daily", "v_getCoin", "v_spin", "v_skipLevel", "v_power" })
         {
             int videos = TGDUserData.GetInstance().USER_I_TIMES_VIDEO;
             TGResultAdType result = TGResultAdType.noAds;
@@ -21,7 +21,7 @@ public class SdkTests : Fresh
             Assert.Equal(videos + 1, TGDUserData.GetInstance().USER_I_TIMES_VIDEO);
         }
         TGResultAdType none = TGResultAdType.noAds;
-        EldaRaSDK.AdVideoShow("v_claimBox", r => none = r);
+        EldaRaSDK.AdVideoShow("v_unlisted", r => none = r);
         Player.Wait(3);
         Assert.Equal(TGResultAdType.noAds, none);
         Player.Wait(2);

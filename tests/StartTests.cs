@@ -14,7 +14,10 @@ public class StartTests : Fresh
         Assert.NotNull(Active<LyGame>());
         Assert.Equal(1, DataMgr.Instance.GetCurrentLevelIndex());
         Assert.True(Game.Instance.GAME_PLAYING && Game.Instance.IsOpenTouch);
-        Assert.Equal("board: block_blue@220,640", Board.Trim());
+        string[] screen = Player.Print().Split('\n');
+        Assert.Contains("board: block_blue@220,640", screen);
+        // section 1 shows no prop buttons
+        Assert.Contains("LyGame: 关卡 1 | 100", screen);
         Assert.Empty(Player.Errors);
     }
 
@@ -53,7 +56,7 @@ public class StartTests : Fresh
         Player.Step();
         Assert.False(setting.gameObject.activeSelf);
         Assert.True(game.gameObject.activeSelf);
-        Player.Wait(0.4f);
+        Player.Wait(1.5f);
         Assert.True(setting.gameObject.activeSelf);
         Assert.False(game.gameObject.activeSelf);
     }

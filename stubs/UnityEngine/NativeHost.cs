@@ -2,7 +2,7 @@
 // sign-in, share and analytics are not rebuilt. It answers each code as a plain host would: ads are
 // always ready and report "show" then "success" on later frames, purchases answer unpaid and restores
 // nothing (only a test may grant a product), sign-in accepts a well-formed name and 18-character id
-// as an adult. Calls are recorded for the screen print; later answers go back to the EldaRaSDK object
+// as an adult and refuses others with a message the dialog shows. Calls are recorded for the screen print; later answers go back to the EldaRaSDK object
 // as UnitySendMessage(object, "PlatformCallBack", "<code>,<payload>").
 using System;
 using System.Collections.Generic;
@@ -103,7 +103,7 @@ namespace UnityEngine
                     bool ok = Regex.IsMatch(msg, "\"username\":\"[^\"]+\"") && Regex.IsMatch(msg, "\"idCardNumber\":\"[0-9]{17}[0-9Xx]\"");
                     Store.registered |= ok;
                     Save();
-                    Later(1, type, ok ? "true" : "-2");
+                    Later(1, type, ok ? "true" : "实名认证失败，请核对姓名和身份证号");
                     return "";
                 case 8706: return "0";
                 case 8707: Store.registered = false; Save(); return "";
