@@ -103,7 +103,7 @@ namespace UnityEngine
                     bool ok = Regex.IsMatch(msg, "\"username\":\"[^\"]+\"") && Regex.IsMatch(msg, "\"idCardNumber\":\"[0-9]{17}[0-9Xx]\"");
                     Store.registered |= ok;
                     Save();
-                    Later(1, type, ok ? "true" : "实名认证失败，请核对姓名和身份证号");
+                    Later(1, type, ok ? "true" : "实名认证失败，请核实后重新认证！");
                     return "";
                 case 8706: return "0";
                 case 8707: Store.registered = false; Save(); return "";
