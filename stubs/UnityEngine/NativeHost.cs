@@ -2,8 +2,9 @@
 // sign-in, share and analytics are not rebuilt. It answers each code as a plain host would: ads are
 // always ready and report "show" then "success" on later frames, purchases answer unpaid and restores
 // nothing (only a test may grant a product), sign-in accepts a well-formed name and 18-character id
-// as an adult and refuses others with a message the dialog shows. Calls are recorded for the screen print; later answers go back to the EldaRaSDK object
-// as UnitySendMessage(object, "PlatformCallBack", "<code>,<payload>").
+// as an adult and refuses others with a message the dialog shows. Calls are recorded for the screen
+// print; later answers go back to the EldaRaSDK object as UnitySendMessage(object, "PlatformCallBack",
+// "<code>,<payload>").
 using System;
 using System.Collections.Generic;
 using System.Linq;
