@@ -129,6 +129,17 @@ public static class Scenes
         Fill();
         Add<Image>(plant.PropPrefab.gameObject);
         Add<Button>(plant.PropPrefab.gameObject);
+        // what the code shows or hides through a holder sits under that holder
+        Under(main.UnloadPlantLv, main.LockPlantImg);
+        Under(game.ScreenShotText, game.ScreenShotBar);
+        Under(game.ScreenShotImg, game.ScreenShotAnim);
+        Under(plant.UpGradePowerNum, plant.UpGradePower);
+        Under(plant.DaimondUpgradeObj.transform, plant.UpGradeDaimond);
+        Under(plant.FreeUpgradeObj.transform, plant.UpGradeDaimond);
+        Under(plant.UpGradeDaimondNum, plant.DaimondUpgradeObj);
+        // a creator's countdown shows until the creator hides its holder when the time is up
+        Under(plant.PropPrefab.Countdown, plant.PropPrefab.TimeObj);
+        plant.PropPrefab.TimeObj.SetActive(true);
         Wake();
     }
 
@@ -259,6 +270,11 @@ public static class Scenes
         return hand;
     }
 
+    static void Under(Component child, GameObject holder)
+    {
+        child.transform.SetParent(holder.transform, false);
+    }
+
     static Button Button(string name, Transform parent)
     {
         GameObject go = Obj(name, parent, true, true);
@@ -295,10 +311,12 @@ public static class Scenes
         game._blocksPool = pool;
         pool._poolSize = 20;
         pool._goldPoolSize = 4;
-        pool._defaultParent = pool.transform;
-        pool._ballsParent = Obj("Balls", game._boardTrans).transform;
-        pool._foldParent = Obj("Folds", game._boardTrans).transform;
-        pool._ScreenshotParent = Obj("Screenshot", game._boardTrans).transform;
+        // the board's holders sit under the pool, which the screenshot hides and shows as a whole;
+        // the spare blocks have a holder of their own
+        pool._defaultParent = Obj("Spares", pool.transform).transform;
+        pool._ballsParent = Obj("Balls", pool.transform).transform;
+        pool._foldParent = Obj("Folds", pool.transform).transform;
+        pool._ScreenshotParent = Obj("Screenshot", pool.transform, false).transform;
         pool._meterial = Enumerable.Range(1, 19).Select(t => new Material((Shader)null)
         {
             name = t == (int)BlockType.BlockMinus ? "block_hole" : t == (int)BlockType.BlockGold ? "block_gold" : resource.c_path_blockTexture[t].Substring("texture/".Length)

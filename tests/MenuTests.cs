@@ -30,6 +30,7 @@ public class MenuTests : Fresh
         main.gameObject.SetActive(true);
         Assert.True(main.MyPlantButton.interactable && main.UpdateImg.activeSelf);
         Assert.False(main.LockPlantImg.activeSelf);
+        Assert.False(main.UnloadPlantLv.gameObject.activeInHierarchy);
     }
 
     [Fact]
@@ -167,6 +168,22 @@ public class MenuTests : Fresh
         Player.Press("lyPause.OnClickLevels");
         Player.Wait(1.5f);
         Assert.NotNull(Active<LyLevels>());
+    }
+
+    [Fact]
+    public void AScreenshotFromThePauseScreenIsSharedAndThenTheBoardAndThePauseScreenComeBack()
+    {
+        PlayLevel(2);
+        int blocks = Object.FindObjectsOfType<Block>().Length;
+        Player.Press("LyGame.OnClickPause");
+        Player.Wait(0.5f);
+        Player.Press("LyGame.OnClickScreenShot", "LyPause");
+        Player.Press("lyPause.OnClickResume");
+        Player.Wait(8);
+        Assert.Contains(NativeHost.Calls, c => c.StartsWith("516 ") && c.Contains("快瞧！我发现了一个有趣的拼图!"));
+        Assert.NotNull(Active<lyPause>());
+        Assert.Equal(blocks, Object.FindObjectsOfType<Block>().Length);
+        Assert.False(Game.Instance.GameUI.ScreenShotText.gameObject.activeInHierarchy);
     }
 
     [Fact]

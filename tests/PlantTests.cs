@@ -99,6 +99,7 @@ public class PlantTests : Fresh
         Assert.Equal("3", Plant.SkeletonGraphic.Skin);
         Player.Wait(1.5f);
         Assert.Empty(Player.Errors);
+        Assert.Equal((true, false), (Plant.UpGradePowerNum.gameObject.activeInHierarchy, Plant.UpGradeDaimondNum.gameObject.activeInHierarchy));
 
         DataMgr.Instance.PlantLevel = 19;
         DataMgr.Instance.CurPlantLvExeValue = 3;
@@ -171,6 +172,7 @@ public class PlantTests : Fresh
         Player.Wait(1.5f);
         Player.Pause(true);
         Player.Pause(false);
+        Assert.All(Object.FindObjectsOfType<CreateProp>(), c => Assert.False(c.Countdown.gameObject.activeInHierarchy));
         foreach (CreateProp creator in Object.FindObjectsOfType<CreateProp>())
         {
             creator.OnClickGetPlantReward();
