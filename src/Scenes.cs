@@ -17,8 +17,6 @@ public static class Scenes
 
     // objects made by hand in the scene being built; Fill reuses one where it is the only one of a type
     static List<GameObject> _made = new List<GameObject>();
-    // where Fill puts the blank object of a field that belongs under another object than its owner
-    static Dictionary<FieldInfo, Transform> _under = new Dictionary<FieldInfo, Transform>();
 
     static void Splash()
     {
@@ -129,16 +127,18 @@ public static class Scenes
         Fill();
         Add<Image>(plant.PropPrefab.gameObject);
         Add<Button>(plant.PropPrefab.gameObject);
-        // what the code shows or hides through a holder sits under that holder
-        Under(main.UnloadPlantLv, main.LockPlantImg);
-        Under(game.ScreenShotText, game.ScreenShotBar);
-        Under(game.ScreenShotImg, game.ScreenShotAnim);
-        Under(plant.UpGradePowerNum, plant.UpGradePower);
-        Under(plant.DaimondUpgradeObj.transform, plant.UpGradeDaimond);
-        Under(plant.FreeUpgradeObj.transform, plant.UpGradeDaimond);
-        Under(plant.UpGradeDaimondNum, plant.DaimondUpgradeObj);
+        // what the code shows or hides through a holder sits under that holder: the level-complete
+        // panel's effects and buttons, the plant hint, the screenshot's bar and image, the plant's prices
+        Under(game.PnOverUI, game.UpgradeImg.transform, game.AboutDiamond.transform, game.NoAdsButton.transform, game.NoIntoPlantUiButton.transform,
+            game.CoinEffect, game.BoxStarEffect.transform, game.PlantLock, game.UnlockPlantEffect, game.PassEffect, game.DiamondEffect);
+        Under(main.LockPlantImg, main.UnloadPlantLv);
+        Under(game.ScreenShotBar, game.ScreenShotText);
+        Under(game.ScreenShotAnim, game.ScreenShotImg);
+        Under(plant.UpGradePower, plant.UpGradePowerNum);
+        Under(plant.UpGradeDaimond, plant.DaimondUpgradeObj.transform, plant.FreeUpgradeObj.transform);
+        Under(plant.DaimondUpgradeObj, plant.UpGradeDaimondNum);
         // a creator's countdown shows until the creator hides its holder when the time is up
-        Under(plant.PropPrefab.Countdown, plant.PropPrefab.TimeObj);
+        Under(plant.PropPrefab.TimeObj, plant.PropPrefab.Countdown);
         plant.PropPrefab.TimeObj.SetActive(true);
         Wake();
     }
@@ -160,10 +160,6 @@ public static class Scenes
         game.UnlockPlantText = Add<Text>(Obj("UnlockPlantText", game.UnlockPlantBar.transform, true, true));
         game.OverUIBoxParent = Obj("OverUIBoxParent", panel, false, true);
         game.OverUIBoxPos = Obj("OverUIBoxPos", game.OverUIBoxParent.transform, true, true).transform;
-        foreach (string field in new[] { "UpgradeImg", "AboutDiamond", "NoAdsButton", "NoIntoPlantUiButton", "CoinEffect", "BoxStarEffect", "PlantLock", "UnlockPlantEffect", "PassEffect", "DiamondEffect" })
-        {
-            _under[typeof(LyGame).GetField(field)] = panel;
-        }
         game.OpenBoxEffect = Add<SkeletonGraphic>(Obj("OpenBoxEffect", game.PnOverUI.transform, false, true));
         Add<Animator>(game.OpenBoxEffect.gameObject);
         game.SuperimposedImg = Obj("SuperimposedImg", game.transform, false, true);
@@ -270,9 +266,12 @@ public static class Scenes
         return hand;
     }
 
-    static void Under(Component child, GameObject holder)
+    static void Under(GameObject holder, params Component[] children)
     {
-        child.transform.SetParent(holder.transform, false);
+        foreach (Component child in children)
+        {
+            child.transform.SetParent(holder.transform, false);
+        }
     }
 
     static Button Button(string name, Transform parent)
@@ -461,7 +460,7 @@ public static class Scenes
                         // prefabs: fields named so, and the coin a coin effect copies
                         bool prefab = f.Name.ToLower().Contains("prefab") || f.Name.ToLower().Contains("prefeb") || owner is ShowCoinEffect;
                         bool ui = owner.transform is RectTransform;
-                        GameObject go = Obj(f.Name, prefab ? null : _under.TryGetValue(f, out Transform under) ? under : owner.transform, ft != typeof(GameObject), ui);
+                        GameObject go = Obj(f.Name, prefab ? null : owner.transform, ft != typeof(GameObject), ui);
                         if (prefab)
                         {
                             Player.Asset(go);
@@ -495,6 +494,5 @@ public static class Scenes
             root.SetActive(true);
         }
         _made.Clear();
-        _under.Clear();
     }
 }
