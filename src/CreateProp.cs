@@ -103,6 +103,8 @@ public class CreateProp : MonoBehaviour {
                             // left, fillAmount is 1 - 150/600 = 0.75. A duration of 0 with seconds
                             // above 0 would divide by zero.
                             CountdownBar.fillAmount = 1 - (float)seconds / duration;
+            // A reused slot may have hidden its time row when an earlier countdown finished.
+            TimeObj.SetActive(true);
             // Stops any earlier ticking coroutine so two never decrement the same label.
             StopAllCoroutines();
             StartCoroutine(UpdateTime(seconds, duration));

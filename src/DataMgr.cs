@@ -58,6 +58,8 @@ public class DataMgr : DataBase
     }
 
     protected LevelsModel cloudLevel;
+    // The range whose data cloudLevel holds.
+    string cloudLevelRange;
 
     /// <summary>
     /// Each table is read from Resources once here; a missing file fails at this point because Load
@@ -488,10 +490,12 @@ public class DataMgr : DataBase
         }
         else
         {
-            // The range data is parsed once and kept in cloudLevel. Later calls reuse it.
-            if (cloudLevel == null)
+            // The range data is parsed once and kept in cloudLevel. Later calls in the same range
+            // reuse it; a level in another range parses that range's data.
+            if (cloudLevel == null || cloudLevelRange != CurLvIdxIsInCloudLvRg())
             {
-                cloudLevel = JsonUtility.FromJson<LevelsModel>(GetCloudLevelData(CurLvIdxIsInCloudLvRg()));
+                cloudLevelRange = CurLvIdxIsInCloudLvRg();
+                cloudLevel = JsonUtility.FromJson<LevelsModel>(GetCloudLevelData(cloudLevelRange));
             }
             // The offset is taken from the range's start, so start 10 and index 12 read entry 2.
             curLevelConfig = cloudLevel.GetCurrentLevelConfig(_curLevelIndex - cloudLevel.start);

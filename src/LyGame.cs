@@ -91,6 +91,9 @@ public class LyGame : XLayer
     private PnOverUiShowType pnOverUiType = PnOverUiShowType.Normal;
     private int getDiamondNum;
     private bool isUnlockPlantLv = false;
+    // True from the plant unlock until the panel leaves.
+    private bool isUnlockPlantAnim = false;
+    private Coroutine _getCapture;
     private int _originNum;
     private Vector2 ProgressValImgSizeDelta;
     private StringBuilder progressValSB = new StringBuilder();
@@ -815,6 +818,7 @@ public class LyGame : XLayer
             NoAdsButton.SetActive(false);
             isUnlockPlantLv = true;
             DataMgr.Instance.IsUnlockPlantSys = 1;
+            isUnlockPlantAnim = true;
             StartCoroutine(PlayUnlockPlantBtnAnim());
         }
     }
@@ -849,6 +853,7 @@ public class LyGame : XLayer
         Invoke("ShowSkipBtn", 2f);
         // The panel stays up until the plant layer is closed with a seed planted, then it leaves.
         yield return new WaitUntil(() => { return (!LyPlant.gameObject.activeSelf) && (DataMgr.Instance.IsPlantedSeed == 1); });
+        if (!isUnlockPlantAnim) yield break;
         isOnClick = true;
         OutPnOverUi();
     }
@@ -925,9 +930,9 @@ public class LyGame : XLayer
         {
             StartCoroutine(PnOverUIPlayOutAnim());
         }
-        // Passing a new enumerator to StopCoroutine matches no running coroutine, so this call has
-        // no effect on an unlock animation already in progress.
-        StopCoroutine(PlayUnlockPlantBtnAnim());
+        // A running unlock animation still takes its charge, but once the panel has left it no
+        // longer closes the panel when a seed is planted.
+        isUnlockPlantAnim = false;
     }
 
     IEnumerator SectionItemEND()
@@ -1154,7 +1159,7 @@ public class LyGame : XLayer
             LyPauseShare(path);
         }
         // The share UI is closed 3 s after sharing even if no callback arrives; OnShareDone may
-        // also close it early.
+        // also close it early, and then stops this wait.
         yield return new WaitForSeconds(3);
         StartCoroutine(OnShareEnd());
     }
@@ -1176,12 +1181,15 @@ public class LyGame : XLayer
         // Only callback type 516 ends the share early; other types are ignored.
         if (516 == type)
         {
+            StopCoroutine(_getCapture);
             StartCoroutine(OnShareEnd());
         }
     }
 
     IEnumerator OnShareEnd()
     {
+        // Each screenshot adds the handler once, and it goes when that share ends.
+        EldaRaSDK.CallBack -= OnShareDone;
         Game.Instance.ScreenShotEnd();
         float durationTime = 0.8f;
         ScreenShotAnim.transform.DOLocalMoveY(1920, durationTime);
@@ -1312,8 +1320,7 @@ public class LyGame : XLayer
 
     public void OnClickScreenShot(ScreenShotType type)
     {
-        // The handler is added on every screenshot and never removed here, so later shares call
-        // OnShareDone once per earlier subscription.
+        // The handler is added on every screenshot and removed in OnShareEnd.
         EldaRaSDK.CallBack += OnShareDone;
         screenShotType = type;
         for (int i = 0; i < ScreenShotHideObjs.Length; i++)
@@ -1336,7 +1343,7 @@ public class LyGame : XLayer
         // Saved before the bar slides away so OnShareEnd can put it back.
         originScreenShotBarPos = ScreenShotBar.transform.localPosition;
         Game.Instance.CreateScreenShotBlocks();
-        StartCoroutine(GetCapture());
+        _getCapture = StartCoroutine(GetCapture());
     }
 
     public void OnClickPause()

@@ -9,10 +9,13 @@ public class LySetting : XLayer
     public LyMain _lyMain;
     public Image BtnMusicIcon;
     public Image BtnShakeIcon;
+    // Set by the first back press and cleared on the next enter, so the layer closes once.
+    bool isClickBack;
 
     public override void EventEnterLayer()
     {
         base.EventEnterLayer();
+        isClickBack = false;
     }
 
     public override void OnAnimEnterFinish()
@@ -22,6 +25,8 @@ public class LySetting : XLayer
 
     public void OnClickBack()
     {
+        if (isClickBack) return;
+        isClickBack = true;
         XMonoSingleton<AudioMgr>.Instance.SoundPlay("btn");
         StartCoroutine(WaitAnimEnd(() =>
         {

@@ -313,11 +313,11 @@ public class LySpin : XLayer
     {
         int selecedAngle = 0;
         // The plan id string is parsed as a float and truncated to an int for this lookup.
-        float rate_unto = DataMgr.Instance.GetSpinReward_Rate((int)float.Parse(curSpinPlanId), SpinRewardType.UNDO, curLotteryTimes);
-        float rate_hint = DataMgr.Instance.GetSpinReward_Rate((int)float.Parse(curSpinPlanId), SpinRewardType.HINT, curLotteryTimes);
-        float rate_solve = DataMgr.Instance.GetSpinReward_Rate((int)float.Parse(curSpinPlanId), SpinRewardType.SOLVE, curLotteryTimes);
-        float rate_coin1 = DataMgr.Instance.GetSpinReward_Rate((int)float.Parse(curSpinPlanId), SpinRewardType.coins1, curLotteryTimes);
-        float rate_coin2 = DataMgr.Instance.GetSpinReward_Rate((int)float.Parse(curSpinPlanId), SpinRewardType.coins2, curLotteryTimes);
+        float rate_unto = DataMgr.Instance.GetSpinReward_Rate((int)float.Parse(curSpinPlanId, System.Globalization.CultureInfo.InvariantCulture), SpinRewardType.UNDO, curLotteryTimes);
+        float rate_hint = DataMgr.Instance.GetSpinReward_Rate((int)float.Parse(curSpinPlanId, System.Globalization.CultureInfo.InvariantCulture), SpinRewardType.HINT, curLotteryTimes);
+        float rate_solve = DataMgr.Instance.GetSpinReward_Rate((int)float.Parse(curSpinPlanId, System.Globalization.CultureInfo.InvariantCulture), SpinRewardType.SOLVE, curLotteryTimes);
+        float rate_coin1 = DataMgr.Instance.GetSpinReward_Rate((int)float.Parse(curSpinPlanId, System.Globalization.CultureInfo.InvariantCulture), SpinRewardType.coins1, curLotteryTimes);
+        float rate_coin2 = DataMgr.Instance.GetSpinReward_Rate((int)float.Parse(curSpinPlanId, System.Globalization.CultureInfo.InvariantCulture), SpinRewardType.coins2, curLotteryTimes);
         float randomNum = UnityEngine.Random.Range(.0f, 1f);
         // Each prize owns a band of the cumulative rates. For example, with rates 0.2, 0.2, 0.1,
         // 0.3 and 0.1, undo gets (0, 0.2], hint (0.2, 0.4], solve (0.4, 0.5], coins1 (0.5, 0.8],

@@ -48,27 +48,27 @@ public class SpinModel
                 switch (type)
                 {
                     case SpinRewardType.UNDO:
-                        // float.Parse follows the current culture and throws on empty or malformed
-                        // text.
-                        num = float.Parse(Spinprob[i].UNDO);
+                        // The table writes decimals with a dot, whatever the device's culture;
+                        // float.Parse throws on empty or malformed text.
+                        num = float.Parse(Spinprob[i].UNDO, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case SpinRewardType.HINT:
-                        num = float.Parse(Spinprob[i].HINT);
+                        num = float.Parse(Spinprob[i].HINT, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case SpinRewardType.SOLVE:
-                        num = float.Parse(Spinprob[i].SOLVE);
+                        num = float.Parse(Spinprob[i].SOLVE, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case SpinRewardType.coins1:
-                        num = float.Parse(Spinprob[i].coins1);
+                        num = float.Parse(Spinprob[i].coins1, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case SpinRewardType.coins2:
-                        num = float.Parse(Spinprob[i].coins2);
+                        num = float.Parse(Spinprob[i].coins2, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case SpinRewardType.coins3:
-                        num = float.Parse(Spinprob[i].coins3);
+                        num = float.Parse(Spinprob[i].coins3, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case SpinRewardType.diamond:
-                        num = float.Parse(Spinprob[i].diamond);
+                        num = float.Parse(Spinprob[i].diamond, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                 }
             }
@@ -114,6 +114,6 @@ public class SpinModel
             }
         }
         string[] times = num.Split('&');
-        return float.Parse(times[time]);
+        return float.Parse(times[time], System.Globalization.CultureInfo.InvariantCulture);
     }
 }

@@ -46,6 +46,15 @@ public class DataTests : Fresh
         Assert.Same(last, data.GetCurrentLevelConfig());
         Assert.False(data.GetIsLastLevel(16));
         Assert.True(data.GetIsLastLevel(17));
+
+        // levels kept from the server in two ranges: a level reads the data of its own range
+        DataBase.WriteConfig("CloudLevelRange", "20_21;30_31;");
+        DataBase.WriteConfig("CloudLevel_20_21", "{\"start\":20,\"levels\":[{\"width\":3},{\"width\":4}]}");
+        DataBase.WriteConfig("CloudLevel_30_31", "{\"start\":30,\"levels\":[{\"width\":5},{\"width\":6}]}");
+        data.ReSetCurrentLevel(21);
+        Assert.Equal(4, data.GetCurrentLevelConfig().width);
+        data.ReSetCurrentLevel(30);
+        Assert.Equal(5, data.GetCurrentLevelConfig().width);
     }
 
     [Fact]

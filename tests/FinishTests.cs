@@ -77,6 +77,11 @@ public class FinishTests : Fresh
         Player.Press("LyGame.OnClickNoIntoPlantUI");
         Player.Wait(2);
         Assert.Equal(6, DataMgr.Instance.GetCurrentLevelIndex());
+        // a seed planted later, with the plant screen closed, starts no level
+        int starts = NativeHost.Calls.Count(c => c == "1280 {\"isShow\":\"true\"}");
+        DataMgr.Instance.IsPlantedSeed = 1;
+        Player.Wait(3);
+        Assert.Equal(starts, NativeHost.Calls.Count(c => c == "1280 {\"isShow\":\"true\"}"));
 
         // on a section's last level, the double claim's diamonds reach the price as the panel leaves
         DataMgr.Instance.IsUnlockPlantSys = 0;
@@ -177,6 +182,8 @@ public class FinishTests : Fresh
     [Fact]
     public void TheSpinPaysADifferentPrizeEachSpinCountsThemAndClosesAfterTheThird()
     {
+        // on a device that writes decimals with a comma
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         PlayLevel(3);
         LySpin spin = Active<LySpin>();
         Assert.NotNull(spin);
@@ -193,6 +200,7 @@ public class FinishTests : Fresh
         Assert.Equal(3, won.Count(b => b.activeSelf));
         Assert.Null(Active<LySpin>());
         Assert.True(Game.Instance.GAME_PLAYING);
+        Assert.Empty(Player.Errors);
     }
 
     // level 11 lost five times (each taken back) and then won

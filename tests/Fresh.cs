@@ -10,6 +10,7 @@ using Xunit;
 // Each test starts from a reset player with an empty data folder, as a first launch on a phone.
 public abstract class Fresh : IDisposable
 {
+    readonly System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
     protected readonly string dataFolder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
     protected Fresh()
@@ -74,6 +75,7 @@ public abstract class Fresh : IDisposable
 
     public void Dispose()
     {
+        System.Globalization.CultureInfo.CurrentCulture = culture;
         Player.Reset(dataFolder);
         if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
     }

@@ -64,6 +64,14 @@ public class GameTests : Fresh
         Assert.Equal("0,0:2", Cells());
         Fold(0, 0, "right");
         Assert.Equal("0,0:2 1,0:2", Cells());
+
+        // a hole put back in the pool before its entry delay ends neither spins nor gets an effect
+        BlockBufferPool pool = Game.Instance._blocksPool;
+        Block hole = pool.PopBlockInGame(new BlockModel(0, 0, (int)MUBlockType.Hole, 0), Vector2.one);
+        pool.Recycle(hole);
+        Player.Wait(1);
+        Assert.True(hole._holeEffect == null);
+        Assert.Equal(new Vector3(0, 0, 180), hole._model.transform.localEulerAngles);
     }
 
     [Fact]

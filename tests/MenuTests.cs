@@ -184,6 +184,16 @@ public class MenuTests : Fresh
         Assert.NotNull(Active<lyPause>());
         Assert.Equal(blocks, Object.FindObjectsOfType<Block>().Length);
         Assert.False(Game.Instance.GameUI.ScreenShotText.gameObject.activeInHierarchy);
+
+        // a second screenshot ends once, on the share's answer: a resumed game stays resumed
+        Player.Press("LyGame.OnClickScreenShot", "LyPause");
+        Player.Press("lyPause.OnClickResume");
+        Player.Wait(3);
+        Assert.NotNull(Active<lyPause>());
+        Player.Press("lyPause.OnClickResume");
+        Player.Wait(5);
+        Assert.Null(Active<lyPause>());
+        Assert.DoesNotContain(EldaRaSDK.CallBack.GetInvocationList(), d => d.Method.Name == "OnShareDone");
     }
 
     [Fact]

@@ -182,5 +182,7 @@ public class PlantTests : Fresh
         Assert.Equal(2, DataMgr.Instance.GetPropsTimes("Prop_Backward"));
         Assert.Equal(2, DataMgr.Instance.CurShowPropCreatorLv);
         Assert.Equal(new[] { "texture/coin", "texture/shop_01" }, Object.FindObjectsOfType<CreateProp>().Select(c => c.IconImage.sprite.name).OrderBy(n => n));
+        // the reused slots show their new countdowns
+        Assert.All(Object.FindObjectsOfType<CreateProp>(), c => Assert.True(c.Countdown.gameObject.activeInHierarchy));
     }
 }
