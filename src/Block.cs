@@ -87,7 +87,7 @@ public class Block : MonoBehaviour
         }
         else
         {
-            // Yoyo loop with -1 repeats forever until PlayOutGoldAnim pauses it.
+            // Yoyo loop with -1 repeats forever until PlayOutGoldAnim kills it.
             goldJump = transform.DOLocalMoveZ(-0.25f, 1f).SetLoops(-1,LoopType.Yoyo);
             goldJump.Play();          
         }
@@ -96,7 +96,7 @@ public class Block : MonoBehaviour
 
     public void PlayOutGoldAnim()
     {
-        goldJump.Pause();
+        goldJump.Kill();
         // Coins go straight back to the pool without a fly-off animation.
         PlayOutGoldAnimLater();
     }

@@ -180,7 +180,7 @@ public class BlockFold : MonoBehaviour
         foreach (Block item in blocks)
         {
             var bu = item.gameObject;
-            var lr = bu.transform.localRotation;
+            var lr = bu.transform.localEulerAngles;
             bu.transform.localEulerAngles = new Vector3(lr.x, lr.y, 180);
         }
     }

@@ -275,8 +275,10 @@ public class Game : GameBase
             {
                 if (_bgPools == null)
                 {
-                    _bgPools = Instantiate<GameObject>(new GameObject(), _boardTrans).transform;
+                    GameObject gameObject = new GameObject();
+                    _bgPools = Instantiate<GameObject>(gameObject, _boardTrans).transform;
                     _bgPools.name = "BGPools";
+                    Destroy(gameObject);
                 }
                 bg = Instantiate<GameObject>(sp_boardBg.gameObject, _bgPools);
                 _blockBGs.Add(bg);

@@ -78,7 +78,7 @@ public class ShowCoinEffect : MonoBehaviour
         float RandomX = isChangePos ? UnityEngine.Random.Range(-1.5f, 1.5f) : UnityEngine.Random.Range(-0.75f, 0.75f);
         float RandomY = isChangePos ? UnityEngine.Random.Range(-1.5f, 1.5f) : UnityEngine.Random.Range(-0.75f, 0.75f);
         float showDelayTime = UnityEngine.Random.Range(0.2f, 0.5f);
-        // Spins forever; the spin is paused, not killed, when the coin lands.
+        // Spins forever; the spin is killed when the coin lands.
         Tween goldRotate = obj.DOLocalRotate(new Vector3(0, 360.0f, 0f), 0.5f, RotateMode.WorldAxisAdd).SetLoops(-1, LoopType.Incremental).SetEase(Ease.Linear);//旋转
 
         Sequence jumpSequence = DOTween.Sequence();//跳动效果
@@ -114,7 +114,7 @@ public class ShowCoinEffect : MonoBehaviour
     /// </summary>
     private void PlayOutGoldAnimLater(Transform obj, Sequence jumpSequence, Tween goldRotate, Action oneFinishCallBack = null, Action allFinishCallBack = null)
     {
-        goldRotate.Pause();
+        goldRotate.Kill();
         jumpSequence.Pause();
         obj.gameObject.SetActive(false);
         _coinObjects.Add(obj.gameObject);

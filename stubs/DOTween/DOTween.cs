@@ -155,7 +155,7 @@ namespace DG.Tweening
     {
         public static T Pause<T>(this T t) where T : Tween { if (t != null) t.paused = true; return t; }
         public static T Play<T>(this T t) where T : Tween { if (t != null) t.paused = false; return t; }
-        public static void Kill(this Tween t, bool complete = false) { if (complete) t.Complete(true); t.killed = true; }
+        public static void Kill(this Tween t, bool complete = false) { if (t == null) return; if (complete) t.Complete(true); t.killed = true; }
         public static void Complete(this Tween t, bool withCallbacks)
         {
             if (t == null || t.killed || t.completed) return;

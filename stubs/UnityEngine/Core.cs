@@ -244,6 +244,7 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { foreach (var c in Scene.coroutines) if (c.stack.Contains(routine)) c.done = true; }
         public void StopAllCoroutines() { foreach (var c in Scene.coroutines) if (c.owner == this) c.done = true; }
         public void Invoke(string methodName, float time) => Scene.invokes.Add((this, methodName, Time.time + time));
+        public void CancelInvoke(string methodName) => Scene.invokes.RemoveAll(i => i.owner == this && i.name == methodName);
     }
 
     public sealed class Coroutine
