@@ -25,14 +25,13 @@ public class EldaRaSDK : MonoBehaviour {
 	/// 获取服务器的配置
 	/// <param name="str">配置的 KEY</param>
 	public static string YBGetStringConfig(string str){
-		return EldaRaSDK.Invoke(TCode.LORROFEN_GET_STR_CONFIG,"");
+		return EldaRaSDK.Invoke(TCode.LORROFEN_GET_STR_CONFIG,str);
 	}
 
 	/// 获取服务器的配置
 	/// <param name="str">配置的 KEY</param>
 	public static int YBGetIntConfig(string str,int defualtInt){
-		string _str = EldaRaSDK.Invoke(TCode.LORROFEN_GET_INT_CONFIG,"");
-		_str = "";
+		string _str = EldaRaSDK.Invoke(TCode.LORROFEN_GET_INT_CONFIG,str);
 		if(!string.IsNullOrEmpty(_str)){
 			return TGUtil.Instance.ParseInt(_str);
 		}else{

@@ -82,9 +82,9 @@ public class TGDTesting
         for (int i = 0; i < abLevels.Count; i++)
         {
             abLevel = abLevels[i];
-            // START is stored as text and may be written like "12.0", hence parse as float then
-            // truncate; a non-numeric START throws.
-            int start = (int)float.Parse(abLevel.START);
+            // START is stored as text and may be written like "12.0", with a dot on any device, hence
+            // parse as float then truncate; a non-numeric START throws.
+            int start = (int)float.Parse(abLevel.START, System.Globalization.CultureInfo.InvariantCulture);
             if (abLevel != null && curLevel == start)  //当开始等级
             {
 
@@ -131,7 +131,7 @@ public class TGDTesting
             //当前级别进行偏移
             //当前开始等级
             abLevel = abLevelConfigs.ABLevel[curID_index];
-            int id_startlevel = (int)float.Parse(abLevel.START);
+            int id_startlevel = (int)float.Parse(abLevel.START, System.Globalization.CultureInfo.InvariantCulture);
             ret.ID = ID;
             //设置关卡ID index偏移
             int index = curLevel - id_startlevel;

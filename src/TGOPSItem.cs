@@ -15,8 +15,8 @@ public class TGOPSItem
         this.m_Node = node;
         this.m_TGOPSItemModel = model;
         // The constructor writes the node onto the shared config model, so a later item built from
-        // the same model for a different node overwrites it; NgsCallback and ActionShow read NODE
-        // from here.
+        // the same model for a different node overwrites it; ActionShow and NgsCallback read the
+        // item's own m_Node.
         this.m_TGOPSItemModel.NODE = node;
     }
 
@@ -153,7 +153,7 @@ public class TGOPSItem
         {
             // The splash and resume placements go through the splash ad call and event 1285 with
             // no fill check; every other interstitial needs a filled ad first.
-            if (m_TGOPSItemModel.NODE.Equals("nd_splash") || m_TGOPSItemModel.NODE.Equals("nd_resume"))
+            if (m_Node.Equals("nd_splash") || m_Node.Equals("nd_resume"))
             {
                 TGLog.Log_Strategy("开屏 - 调用");
                 // The listener is removed only on cancel or success, so a callback that never ends
@@ -172,8 +172,7 @@ public class TGOPSItem
                     NgsCallback(msg, "插屏");
                 });
                 TGUInvoke.Instance._AdNgsShow(m_Node);
-                // Set straight after the show request. NgsCallback clears it only on success, so a
-                // cancel leaves it true.
+                // Set straight after the show request. NgsCallback clears it on success or cancel.
                 TGDUserData.GetInstance().m_Bool_IsNGS = true;
             }
             else
@@ -306,6 +305,7 @@ public class TGOPSItem
         else if (msg.Equals("cancel"))
         {
             TGLog.Log_Strategy(tag + " - 失败");
+            TGDUserData.GetInstance().m_Bool_IsNGS = false;
             TGUCallback.Instance.RemoveListener(tag.Contains("开屏") ? 1285 : 1282);
         }
         else if (msg.Equals("click"))

@@ -100,9 +100,8 @@ public class TGOPersona{
             TGDUserData.GetInstance().USER_I_DAY_LASTOPEN = _currentTime;//赋值为现在
         }
 
-        // Day gap since the last open, measured from the stored value, but _currentTime is passed
-        // here; the result depends on what GetDistanceDay compares against.
-        TGDUserData.GetInstance().m_Int_DayGapOpen = TGUTime.Instance.GetDistanceDay(_currentTime);
+        // Day gap since the last open, measured from the stored value.
+        TGDUserData.GetInstance().m_Int_DayGapOpen = TGUTime.Instance.GetDistanceDay(TGDUserData.GetInstance().USER_I_DAY_LASTOPEN);
         TGDUserData.GetInstance().m_Int_DayGapInstall = TGUTime.Instance.GetDistanceDay(TGDUserData.GetInstance().USER_I_DAY_INSTALL);
         //如果跨天 天数加 1
         if(TGDUserData.GetInstance().m_Int_DayGapOpen>0){
@@ -134,8 +133,7 @@ public class TGOPersona{
     }
 
     /// <summary>
-    /// Same as GetIntData but float.Parse, which uses the current culture, so a comma decimal
-    /// locale can read "1.5" differently.
+    /// Same as GetIntData but float.Parse, reading "1.5" with a dot on any device.
     /// </summary>
     private float GetFloatData(string name,float defualtV=0){
         string temp = EldaRaSDK.Invoke(12288,name);
@@ -143,7 +141,7 @@ public class TGOPersona{
         if(string.IsNullOrEmpty(temp)){
             return defualtV;
         }else{
-            return float.Parse(temp);
+            return float.Parse(temp, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 
@@ -295,6 +293,7 @@ public class TGOPersona{
     public void SetHitByNode(string node){
         TGOCalculationModel model = GetCalculationModel(node);
         model.showTimes= model.showTimes+1;
+        TGDUserData.GetInstance().m_Dic_ShowTimes[node] = model.showTimes;
         model.lastShowTime = TGUTime.Instance.GetSystemTime();
         model.hitTimes= model.hitTimes+1;
 
@@ -424,10 +423,9 @@ public class TGOPersona{
             }else{
                 _tgModel.hitTimes = 0;//击中次数
             }
-        }else{
-            _tgModel = m_TGOCalculationDic[node];
-            // m_Int_DayGapOpen is fixed at launch, so a session that runs past midnight keeps the
-            // old day's counts.
+            // The saved count is read once, when the node is first loaded; from then on the model
+            // in memory counts the shows. m_Int_DayGapOpen is fixed at launch, so a session that
+            // runs past midnight keeps the old day's counts.
             if(TGDUserData.GetInstance().m_Int_DayGapOpen == 0){//当前时间和 上次打开的时间的 天数差
                 //判断 userdata是否存在信息
 
@@ -443,6 +441,8 @@ public class TGOPersona{
                 }
                 TGDUserData.GetInstance().m_Dic_ShowTimes[node] = 0;//赋值为0
             }
+        }else{
+            _tgModel = m_TGOCalculationDic[node];
         }
         
         //移除缓存常量字典

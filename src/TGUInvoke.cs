@@ -56,9 +56,8 @@ public class TGUInvoke
         if (dic.ContainsKey(key))
         {
             float dele;
-            // Parses using the current culture, so a comma-decimal locale can reject "1.5" and
-            // fall back to defaultV.
-            if (!float.TryParse(dic[key], out dele))
+            // Config values write decimals with a dot, whatever the device's culture.
+            if (!float.TryParse(dic[key], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dele))
             {
                 TGLog.Log_Warning(" 无法转换！ ");
                 return defaultV;

@@ -25,6 +25,7 @@ public class TGUTime
     /// 模拟时间
     /// </summary>
     private long m_SimulationTime = 1613060921;
+    private IEnumerator m_SimulationRoutine;
 
     public static TGUTime Instance
     {
@@ -178,9 +179,8 @@ public class TGUTime
         {
             nowTime = TimestampToDateTime(timestamp);
         }
-        // TotalDays is rounded and then reduced by one, so a moment 1.6 days after the start gives
-        // 1.
-        return Convert.ToInt32((nowTime - startTime).TotalDays) - 1;
+        // Whole days since the start date's midnight: 0 all through the start day, 1 the day after.
+        return (int)(nowTime - startTime).TotalDays;
     }
 
     /// <summary>
@@ -218,9 +218,8 @@ public class TGUTime
     {
         bool needAddDay = false;
         DateTime dt = TimestampToDateTime(timestamp);
-        // week uses that 1 to 7 scale, while DayOfWeek keeps Sunday as 0, so a Sunday timestamp
-        // moves forward to the next week.
-        int dayStep = week - Convert.ToInt16(dt.DayOfWeek);
+        // week uses ToWeek's 1 to 7 scale, Monday to Sunday, so Sunday 7 on a Sunday is that day.
+        int dayStep = week - ToWeek(timestamp);
         dt = dt.AddDays(dayStep);
         // An hour of 24 or more is treated as midnight of the following day; e.g. 24 gives 00:00
         // plus 86400 s.
@@ -286,19 +285,22 @@ public class TGUTime
     /// <returns></returns>
     public long GetSimulationTime()
     {
-        // A new IEnumerator is passed to StopCoroutine, so it stops nothing; each call starts
-        // another coroutine.
-        EldaRaSDK.GetInstance().StopCoroutine(SimulationTime());
-        EldaRaSDK.GetInstance().StartCoroutine(SimulationTime());
+        // The first call starts the one coroutine that advances the value each elapsed second.
+        if (m_SimulationRoutine == null)
+        {
+            m_SimulationRoutine = SimulationTime();
+            EldaRaSDK.GetInstance().StartCoroutine(m_SimulationRoutine);
+        }
         return m_SimulationTime;
     }
 
     public IEnumerator SimulationTime()
     {
-        // The increment runs at once when started, so each call advances the value by one second
-        // regardless of elapsed time.
-        m_SimulationTime++;
-        yield return new WaitForSeconds(1f);
+        while (true)
+        {
+            yield return new WaitForSeconds(1f);
+            m_SimulationTime++;
+        }
     }
 
 }

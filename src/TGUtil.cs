@@ -47,7 +47,7 @@ public class TGUtil
     public float ParseFloat(string str)
     {
         float re = 0;
-        if (!float.TryParse(str, out re))
+        if (!float.TryParse(str, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out re))
         {
             TGLog.Log_Warning(" 转换float失败 str = " + str);
         }

@@ -32,8 +32,6 @@ public class SdkTests : Fresh
     public void AnInterstitialShowsOnItsNodeUnderTheStrategysConditionsAndLimits()
     {
         Launch();
-        // a launch on the day of the last open, as the day gap reads it from noon on
-        TGDUserData.GetInstance().m_Int_DayGapOpen = 0;
         Assert.True(EldaRaSDK.AdNgsShow("n_lvFinished"));
         Player.Wait(1);
         Assert.True(Sent("1282 n_lvFinished"));
@@ -49,6 +47,26 @@ public class SdkTests : Fresh
         persona.SetHitByNode("n_test");
         Assert.False(persona.AnalyzingCalculation("n_test", "{maxTimes=1}"));
         Assert.False(persona.AnalyzingCalculation("n_test", "{cdSeconds=60}"));
+        // the count holds on the next launch that day, and a launch on a later day starts a new count
+        TGDUserData.GetInstance().Save();
+        Launch();
+        Assert.Equal(0, TGDUserData.GetInstance().m_Int_DayGapOpen);
+        Assert.False(TGOPersona.Instance.AnalyzingCalculation("n_test", "{maxTimes=1}"));
+        TGDUserData.GetInstance().USER_I_DAY_LASTOPEN = int.Parse(System.DateTime.Now.AddDays(-1).ToString("yyyyMMdd"));
+        TGDUserData.GetInstance().Save();
+        Launch();
+        persona = TGOPersona.Instance;
+        Assert.Equal(1, TGDUserData.GetInstance().m_Int_DayGapOpen);
+        Assert.True(persona.AnalyzingCalculation("n_test", "{maxTimes=1}"));
+        persona.SetHitByNode("n_test");
+        Assert.False(persona.AnalyzingCalculation("n_test", "{maxTimes=1}"));
+
+        // an item kept for the splash shows as the splash, though another placement took the item since
+        int splashes = NativeHost.Calls.Count(c => c == "1285 nd_splash");
+        TGOPSItem splash = EldaRaSDK.OPSGetItem("nd_splash");
+        EldaRaSDK.OPSGetItem("n_lvPause");
+        EldaRaSDK.OPSActionShow(splash);
+        Assert.Equal(splashes + 1, NativeHost.Calls.Count(c => c == "1285 nd_splash"));
 
         EldaRaSDK.AdBanner(true);
         EldaRaSDK.AdExitShow();
@@ -58,6 +76,7 @@ public class SdkTests : Fresh
     [Fact]
     public void AnUnpaidPurchaseAndAnEmptyRestoreLeaveAdsOn()
     {
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         Launch();
         bool? bought = null, restored = null;
         EldaRaSDK.IapBuy("", "1.99", "removeAds", ok => bought = ok, true);
@@ -73,16 +92,20 @@ public class SdkTests : Fresh
         EldaRaSDK.IapBuy("", "1.99", "removeAds", ok => bought = ok, true);
         Player.Step(2);
         Assert.True(bought);
+        Assert.Equal(1.99f, TGDUserData.GetInstance().USER_F_AMOUNT_IAP);
         Assert.True(EldaRaSDK.UserHasRemoveAds());
         Assert.False(EldaRaSDK.AdNgsShow("n_lvPause"));
     }
 
     [Fact]
-    public void RemoteConfigAnswersItsDefaults()
+    public void RemoteConfigAnswersTheServersValueOrItsDefault()
     {
         Launch();
         Assert.Equal(6, EldaRaSDK.YBGetIntConfig("lvFinished_start", 6));
         Assert.Equal("", EldaRaSDK.YBGetStringConfig("lvFinished_start"));
+        NativeHost.config["lvFinished_start"] = "4";
+        Assert.Equal(4, EldaRaSDK.YBGetIntConfig("lvFinished_start", 6));
+        Assert.Equal("4", EldaRaSDK.YBGetStringConfig("lvFinished_start"));
         Assert.Equal("", EldaRaSDK.UTGetOnlineConfig("_Config_TGO_NEW"));
     }
 
@@ -143,6 +166,18 @@ public class SdkTests : Fresh
         Player.Pause(false);
         Assert.True(time.utc > 0);
         Assert.Equal(0, time.offline);
+
+        // the simulated clock counts seconds, not calls
+        TGUTime t = TGUTime.Instance;
+        long simulated = t.GetSimulationTime();
+        Assert.Equal(simulated, t.GetSimulationTime());
+        Player.Wait(3.5f);
+        Assert.Equal(simulated + 3, t.GetSimulationTime());
+        // days count from the start date's midnight, and a week runs Monday 1 to Sunday 7
+        Assert.Equal(0, t.GetDistanceDay(20261213, t.DateTimeToTimestamp(new System.DateTime(2026, 12, 13, 10, 0, 0))));
+        Assert.Equal(1, t.GetDistanceDay(20261213, t.DateTimeToTimestamp(new System.DateTime(2026, 12, 14, 13, 0, 0))));
+        long sunday = t.DateTimeToTimestamp(new System.DateTime(2026, 12, 13, 15, 0, 0));
+        Assert.Equal(t.DateTimeToTimestamp(new System.DateTime(2026, 12, 13, 10, 0, 0)), t.GetTimeStampByWeekAndHour(sunday, 7, 10));
     }
 
     // the saved user data comes back whole: a relaunch pauses, plays two videos of one node and saves
@@ -202,6 +237,7 @@ public class SdkTests : Fresh
     [Fact]
     public void TheABLevelChoiceFollowsItsStartLevelUntilReset()
     {
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         Launch();
         TGDTesting ab = TGDTesting.Instance;
         Assert.Equal("LOCAL", ab.getABTestLevel(3).ID);

@@ -21,6 +21,8 @@ namespace UnityEngine
 
         // products a test has bought on the store (the stand-in itself never grants one)
         public static HashSet<string> owned = new HashSet<string>();
+        // the server's config values by key (8467, 8468), as a test sets them; none by default
+        public static Dictionary<string, string> config = new Dictionary<string, string>();
         // the host's own storage (sign-in and cloud save), kept on the device beside the game's data
         class Stored
         {
@@ -43,6 +45,7 @@ namespace UnityEngine
             activity = new NativeHost();
             calls.Clear();
             owned.Clear();
+            config.Clear();
         }
 
         void Later(int frames, int code, string payload) => pending.Add((Time.frameCount + frames, code + "," + payload));
@@ -99,6 +102,7 @@ namespace UnityEngine
                     if (m.Success) Store.cloud[m.Groups[1].Value] = m.Groups[3].Success ? m.Groups[3].Value : m.Groups[4].Value;
                     Save();
                     return "";
+                case 8467: case 8468: return config.TryGetValue(msg, out var c) ? c : "";
                 case 8704: return Store.registered ? "true" : "false";
                 case 8705:
                     bool ok = Regex.IsMatch(msg, "\"username\":\"[^\"]+\"") && Regex.IsMatch(msg, "\"idCardNumber\":\"[0-9]{17}[0-9Xx]\"");
