@@ -41,9 +41,10 @@ public abstract class XMonoSingleton<T> : MonoBehaviour where T : XMonoSingleton
 
     void Awake()
     {
-        if (FindObjectsOfType<T>().Length > 1)
+        if (FindObjectsOfType<T>().Length > 1 && Instance != this)
         {
-            // Removes the whole GameObject, including any other components on it.
+            // Only a duplicate of the kept instance goes; it removes the whole GameObject,
+            // including any other components on it.
             Destroy(this.gameObject);
             return;
         }
