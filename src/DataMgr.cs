@@ -492,9 +492,10 @@ public class DataMgr : DataBase
         {
             // The range data is parsed once and kept in cloudLevel. Later calls in the same range
             // reuse it; a level in another range parses that range's data.
-            if (cloudLevel == null || cloudLevelRange != CurLvIdxIsInCloudLvRg())
+            string rangeLevel = CurLvIdxIsInCloudLvRg();
+            if (cloudLevel == null || cloudLevelRange != rangeLevel)
             {
-                cloudLevelRange = CurLvIdxIsInCloudLvRg();
+                cloudLevelRange = rangeLevel;
                 cloudLevel = JsonUtility.FromJson<LevelsModel>(GetCloudLevelData(cloudLevelRange));
             }
             // The offset is taken from the range's start, so start 10 and index 12 read entry 2.
