@@ -78,9 +78,9 @@ public class EldaRaSDK : MonoBehaviour {
 	public static string Invoke(int type,string msg = "")
 	{
 		if(Application.platform == RuntimePlatform.Android){
-			AndroidJavaObject tCURlt = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject tActivity = tCURlt.GetStatic<AndroidJavaObject>("currentActivity");
-			return tActivity.Call<string>("invoke",type,msg);
+			AndroidJavaObject unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+			return activity.Call<string>("invoke",type,msg);
 		}else if(Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor){
 			if(type == TCode.ACCOUNT_GET_DATA){
 				return PlayerPrefs.GetString(msg);
@@ -119,7 +119,7 @@ public class EldaRaSDK : MonoBehaviour {
 		List<string> settings = new List<string> { "AILV" };//直接增加到这里
 
 		json.Add("IAP" ,TGOPStrategy.Instance.GetIaps());
-		Invoke(0,TGUtil.Instance.GetJsonByHashtable(json,settings));
+		Invoke(TInternalCode.INIT,TGUtil.Instance.GetJsonByHashtable(json,settings));
 
 		AdNgsShow("nd_splash");
 
@@ -129,7 +129,7 @@ public class EldaRaSDK : MonoBehaviour {
 	//回调的返回
 	private static void SelfCallBack(int type,string msg)
 	{
-		if(type == 0x115)
+		if(type == TInternalCode.EV_RESUME_SPLASH)
 		{
 			AdNgsShow("nd_resume");
 		}
@@ -140,7 +140,7 @@ public class EldaRaSDK : MonoBehaviour {
 		Hashtable json = new Hashtable();
 		json.Add("type",type);
 		json.Add("key",key);
-		return EldaRaSDK.Invoke(0x3001,TGUtil.Instance.GetJsonByHashtable(json));
+		return EldaRaSDK.Invoke(TInternalCode.UT_GET_COCOS_DATA,TGUtil.Instance.GetJsonByHashtable(json));
 	}
 
 	//MARK: - LORROFEN_SDK
@@ -327,7 +327,7 @@ public class EldaRaSDK : MonoBehaviour {
 	/// <returns>string类型的，自行转换</returns>
 	public static string UTGetOnlineConfig(string key)
 	{
-		return Invoke(0x300,key);
+		return Invoke(TInternalCode.UT_GET_ONLINE_CONFIG,key);
 	}
 
 	/// <summary>
@@ -502,7 +502,7 @@ public class EldaRaSDK : MonoBehaviour {
 		}
 		Hashtable json = new Hashtable();
 		json.Add("isShow",(isShow ? "true" : "false"));
-		Invoke(0x500,TGUtil.Instance.GetJsonByHashtable(json));
+		Invoke(TInternalCode.AD_B_SHOW,TGUtil.Instance.GetJsonByHashtable(json));
 	}
 
 	public static bool AdNgsShow(string node)
@@ -544,7 +544,7 @@ public class EldaRaSDK : MonoBehaviour {
 	}
 	public static void AdExitShow()
 	{
-		Invoke(0x506);
+		Invoke(TInternalCode.AD_EXIT_SHOW);
 	}
 	//返回:是否有视频
 	public static bool AdIsVideo(string node)
@@ -565,12 +565,12 @@ public class EldaRaSDK : MonoBehaviour {
 			return;
 		}
 
-		TGUCallback.Instance.AddListener(0x601,(string msg)=>{
-			TGUCallback.Instance.RemoveListener(0x601);
+		TGUCallback.Instance.AddListener(TInternalCode.IAP_BUY,(string msg)=>{
+			TGUCallback.Instance.RemoveListener(TInternalCode.IAP_BUY);
 			if(msg.Equals("true")){
 				//仅仅是为了打点统一
 				if(type.Equals("subscription")){
-					CallBack(0x114,commodityID);
+					CallBack(TInternalCode.EV_CATCH_SUBSCRIPED,commodityID);
 				}
 
 				if(isRemoveAds)
@@ -595,7 +595,7 @@ public class EldaRaSDK : MonoBehaviour {
 	//恢复内购
 	public static void IapRestore(DelegateActionClick delegateActionClick = null)
 	{
-		TGUCallback.Instance.AddListener(0x602,(string msg)=>{
+		TGUCallback.Instance.AddListener(TInternalCode.IAP_RESTORE,(string msg)=>{
 			if(string.IsNullOrEmpty(msg)){
 				if(delegateActionClick != null){
 					delegateActionClick(true);
@@ -778,7 +778,7 @@ public class EldaRaSDK : MonoBehaviour {
 	/// </summary>
 	public static bool ANTIIsRegistered()
 	{
-		string register = Invoke(0x2200);
+		string register = Invoke(TInternalCode.ANTI_IS_REGISTERED);
 		if(register.Equals("true"))
 		{
 			return true;
@@ -804,9 +804,9 @@ public class EldaRaSDK : MonoBehaviour {
 				delegateActionClick("true");
 			}
 		}else{
-			TGUCallback.Instance.AddListener(0x2201,(string msg)=>{
+			TGUCallback.Instance.AddListener(TInternalCode.ANTI_REGISTER,(string msg)=>{
 				Debug.Log("Focus-Antiaddiction Unity = msg = "+msg);
-				TGUCallback.Instance.RemoveListener(0x2201);
+				TGUCallback.Instance.RemoveListener(TInternalCode.ANTI_REGISTER);
 				if(delegateActionClick != null){
 					delegateActionClick(msg);
 				}
@@ -815,7 +815,7 @@ public class EldaRaSDK : MonoBehaviour {
 			Hashtable json = new Hashtable();
 			json.Add("username",username);
 			json.Add("idCardNumber",idCardNumber);
-			Invoke(0x2201,TGUtil.Instance.GetJsonByHashtable(json));
+			Invoke(TInternalCode.ANTI_REGISTER,TGUtil.Instance.GetJsonByHashtable(json));
 		}
 	}
 	/// <summary>
@@ -829,7 +829,7 @@ public class EldaRaSDK : MonoBehaviour {
 		if(TGUtil.Instance.IsEditor()){
 			return 0;//成年
 		}
-		string userType = Invoke(0x2202);
+		string userType = Invoke(TInternalCode.ANTI_GET_USER_TYPE);
 		return TGUtil.Instance.ParseInt(userType);
 	}
 	
@@ -838,7 +838,7 @@ public class EldaRaSDK : MonoBehaviour {
 	/// </summary>
 	public static void ANTILoginOut()
 	{
-		Invoke(0x2203);
+		Invoke(TInternalCode.ANTI_LOGIN_OUT);
 	}
 
 	public void UnityLoading(bool isShow){

@@ -29,13 +29,14 @@ public class TGDEvent
     {
         EldaRaSDK.CallBack += (type, msg) =>
         {
-            // 256/257 bracket time away from the app and 273/274 bracket video playback; both gaps
-            // are subtracted from level time.
-            if (type == 256)
+            // EV_KEY_HOME/EV_KEY_HOME_RESUME bracket time away from the app and
+            // EV_VIDEO_START/EV_VIDEO_COMPLTE bracket video playback; both gaps are subtracted from
+            // level time.
+            if (type == TCode.EV_KEY_HOME)
             {
                 m_HomeTime = Environment.TickCount;
             }
-            else if (type == 257)
+            else if (type == TCode.EV_KEY_HOME_RESUME)
             {
                 // A zero start marks no open interval, so an end without a start is ignored.
                 if (m_HomeTime != 0)
@@ -49,11 +50,11 @@ public class TGDEvent
                 }
             }
 
-            if (type == 273)
+            if (type == TCode.EV_VIDEO_START)
             {
                 m_VideoTime = Environment.TickCount;
             }
-            else if (type == 274)
+            else if (type == TCode.EV_VIDEO_COMPLTE)
             {
                 if (m_VideoTime != 0)
                 {

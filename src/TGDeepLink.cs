@@ -41,19 +41,19 @@ public class TGDeepLink
         this.iDeepLink = iDeepLink;
     }
     /// <summary>
-    /// setListener must be called before 516 or a successful 5635 arrives, since iDeepLink is used
+    /// setListener must be called before an OP_SHARE or a successful DL_SENDER_GET_TASK_STATUS answer arrives, since iDeepLink is used
     /// without a null check.
     /// </summary>
     private void CallBack(int type, string msg)
     {
-        if (type == 516)
+        if (type == TCode.OP_SHARE)
         {
             // Any message other than exactly "true" counts as a failed share.
-            bool isSuccess = msg.Equals("true") ? true : false;
+            bool isSuccess = msg.Equals("true");
 
             iDeepLink.Share(isSuccess);
         }
-        else if (type == 5635)
+        else if (type == TCode.DL_SENDER_GET_TASK_STATUS)
         {
             TGDLGetTaskStatus data = JsonUtility.FromJson<TGDLGetTaskStatus>(msg);
             if (data.code.Equals("200"))
@@ -74,7 +74,7 @@ public class TGDeepLink
         data.Add("text", text);
         data.Add("img", "");
         string json = TGUtil.Instance.GetJsonByHashtable(data, null);
-        EldaRaSDK.Invoke(516, json);
+        EldaRaSDK.Invoke(TCode.OP_SHARE, json);
     }
 
     public void DLShare(string text, string url, string task_id)
@@ -84,7 +84,7 @@ public class TGDeepLink
         data.Add("url", url);
         data.Add("task_id", task_id);
         string json = TGUtil.Instance.GetJsonByHashtable(data, null);
-        EldaRaSDK.Invoke(5634, json);
+        EldaRaSDK.Invoke(TCode.DL_SHARE, json);
     }
 
     private void SaveCompleteUser(string task_id, List<string> cpt_users)

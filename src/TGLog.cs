@@ -69,7 +69,7 @@ public class TGLog
         }
         // Called on every log line, so each message costs one native round trip even when nothing
         // prints.
-        if (EldaRaSDK.Invoke(792, "").Equals("true"))
+        if (EldaRaSDK.Invoke(TCode.UT_GET_GAME_DEBUG, "").Equals("true"))
         {
             Debug.Log("Focus-Unity-" + tag + " : " + str);
         }
@@ -81,7 +81,7 @@ public class TGLog
         {
             return;
         }
-        if (EldaRaSDK.Invoke(792, "").Equals("true"))
+        if (EldaRaSDK.Invoke(TCode.UT_GET_GAME_DEBUG, "").Equals("true"))
         {
             Debug.LogWarning("Focus-Unity-" + tag + " : " + str);
         }
@@ -92,7 +92,7 @@ public class TGLog
         {
             return;
         }
-        if (EldaRaSDK.Invoke(792, "").Equals("true"))
+        if (EldaRaSDK.Invoke(TCode.UT_GET_GAME_DEBUG, "").Equals("true"))
         {
             Debug.LogError("Focus-Unity-" + tag + " : " + str);
         }

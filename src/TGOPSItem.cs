@@ -158,7 +158,7 @@ public class TGOPSItem
                 TGLog.Log_Strategy("开屏 - 调用");
                 // The listener is removed only on cancel or success, so a callback that never ends
                 // leaves it registered until the next AddListener for the same id.
-                TGUCallback.Instance.AddListener(1285, (msg) =>
+                TGUCallback.Instance.AddListener(TInternalCode.AD_SPLASH_SHOW, (msg) =>
                 {
                     NgsCallback(msg, "开屏");
                 });
@@ -167,7 +167,7 @@ public class TGOPSItem
             else if (TGUInvoke.Instance._HasNAd(m_Node))
             {
                 TGLog.Log_Strategy("插屏 - 调用");
-                TGUCallback.Instance.AddListener(1282, (msg) =>
+                TGUCallback.Instance.AddListener(TInternalCode.AD_N_SHOW, (msg) =>
                 {
                     NgsCallback(msg, "插屏");
                 });
@@ -198,7 +198,7 @@ public class TGOPSItem
             TGDEvent.Instance.OPSClick("VIDEO", m_TGOPSItemModel.ID, m_Node);
             // The reward counters, gap and hit are recorded only on "success"; "cancel" reports
             // failure and removes the listener, and "show" and "click" only log.
-            TGUCallback.Instance.AddListener(1284, (msg) =>
+            TGUCallback.Instance.AddListener(TInternalCode.AD_V_SHOW, (msg) =>
                 {
                     if (string.IsNullOrEmpty(msg))
                     {
@@ -211,7 +211,7 @@ public class TGOPSItem
                     else if (msg.Equals("cancel"))
                     {
                         TGLog.Log_Strategy("激励视频 - 失败");
-                        TGUCallback.Instance.RemoveListener(1284);
+                        TGUCallback.Instance.RemoveListener(TInternalCode.AD_V_SHOW);
                         if (delegateActionAd != null)
                         {
                             delegateActionAd.Invoke(TGResultAdType.fail);
@@ -224,7 +224,7 @@ public class TGOPSItem
                     else if (msg.Equals("success"))
                     {
                         TGLog.Log_Strategy("激励视频 - 完成");
-                        TGUCallback.Instance.RemoveListener(1284);
+                        TGUCallback.Instance.RemoveListener(TInternalCode.AD_V_SHOW);
                         Hit();
                         TGDUserData.GetInstance().USER_I_TIMES_VIDEO++;
                         TGDEvent.Instance.OPSClickSuc("VIDEO", m_TGOPSItemModel.ID, m_Node);
@@ -252,9 +252,9 @@ public class TGOPSItem
             TGDEvent.Instance.OPSClick("GUIDE", m_TGOPSItemModel.ID, m_Node);
             // The order stays in the missing-order table until the purchase result arrives,
             // whatever that result is, so an interrupted purchase can be found later.
-            TGUCallback.Instance.AddListener(1537, (msg) =>
+            TGUCallback.Instance.AddListener(TInternalCode.IAP_BUY, (msg) =>
                 {
-                    TGUCallback.Instance.RemoveListener(1537);
+                    TGUCallback.Instance.RemoveListener(TInternalCode.IAP_BUY);
                     if (TGDUserData.GetInstance().m_Dic_MissingOrder.ContainsKey(commodityID))
                     {
                         TGDUserData.GetInstance().m_Dic_MissingOrder.Remove(commodityID);

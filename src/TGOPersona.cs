@@ -94,7 +94,7 @@ public class TGOPersona{
         //初始化如果第一次打开赋值
         if(TGDUserData.GetInstance().USER_I_DAY_INSTALL <=0 ){//第一次打开
             TGDUserData.GetInstance().USER_I_DAY_INSTALL = _currentTime;//赋值为现在
-            TGDUserData.GetInstance().USER_S_INSTANCE_VERSION = EldaRaSDK.Invoke(775,"");//记录安装时的版本
+            TGDUserData.GetInstance().USER_S_INSTANCE_VERSION = EldaRaSDK.Invoke(TCode.UT_GET_APP_VERSION,"");//记录安装时的版本
         }
         if(TGDUserData.GetInstance().USER_I_DAY_LASTOPEN <=0 ){//第一次打开
             TGDUserData.GetInstance().USER_I_DAY_LASTOPEN = _currentTime;//赋值为现在
@@ -123,7 +123,7 @@ public class TGOPersona{
     /// makes int.Parse throw.
     /// </summary>
     private int GetIntData(string name,int defualtV=0){
-        string temp = EldaRaSDK.Invoke(12288,name);
+        string temp = EldaRaSDK.Invoke(TInternalCode.UT_GET_PLUGIN_DATA,name);
 
         if(string.IsNullOrEmpty(temp)){
             return defualtV ;
@@ -136,7 +136,7 @@ public class TGOPersona{
     /// Same as GetIntData but float.Parse, reading "1.5" with a dot on any device.
     /// </summary>
     private float GetFloatData(string name,float defualtV=0){
-        string temp = EldaRaSDK.Invoke(12288,name);
+        string temp = EldaRaSDK.Invoke(TInternalCode.UT_GET_PLUGIN_DATA,name);
 
         if(string.IsNullOrEmpty(temp)){
             return defualtV;
@@ -146,7 +146,7 @@ public class TGOPersona{
     }
 
     private string GetStrData(string name,string defualtV=""){
-        string temp = EldaRaSDK.Invoke(12288,name);
+        string temp = EldaRaSDK.Invoke(TInternalCode.UT_GET_PLUGIN_DATA,name);
 
         if(string.IsNullOrEmpty(temp)){
             return defualtV;
@@ -381,23 +381,23 @@ public class TGOPersona{
         }
         //CDSeconds
         if(dicCon.ContainsKey(TGCOPSCalculation.cdSeconds.ToString())){
-            int temp = int.Parse(dicCon[TGCOPSCalculation.cdSeconds.ToString()]);
+            int cdSeconds = int.Parse(dicCon[TGCOPSCalculation.cdSeconds.ToString()]);
             // System time is in milliseconds; dividing by 1000 gives seconds, e.g. 45000 ms since
             // last show is 45 s, which fails a 60 s cooldown.
             int gap = (TGUTime.Instance.GetSystemTime()-m_TGOCalculationDic[nodeName].lastShowTime)/1000;
-            if(temp>gap){
-                TGLog.Log_Strategy("不符合计算方式 配置时间间隔 = "+temp+" 当前距离上一次的时间间隔 = "+gap);
+            if(cdSeconds>gap){
+                TGLog.Log_Strategy("不符合计算方式 配置时间间隔 = "+cdSeconds+" 当前距离上一次的时间间隔 = "+gap);
                 return false;
             }
         }
         //hitGapTimes
         if(dicCon.ContainsKey(TGCOPSCalculation.hitGapTimes.ToString())){
-            int temp = int.Parse(dicCon[TGCOPSCalculation.hitGapTimes.ToString()]);
+            int hitGap = int.Parse(dicCon[TGCOPSCalculation.hitGapTimes.ToString()]);
             int hit = m_TGOCalculationDic[nodeName].hitTimes;
             // With hitGapTimes 3, passes only when hitTimes is 0, 3, 6…; initTimes sets the
             // starting count so the first hit can be offset. 0 disables the rule.
-            if(temp!=0&&hit%temp!=0){
-                TGLog.Log_Strategy("不符合计算方式 配置击中次数 = "+temp+" 当前击中次数 = "+hit);
+            if(hitGap!=0&&hit%hitGap!=0){
+                TGLog.Log_Strategy("不符合计算方式 配置击中次数 = "+hitGap+" 当前击中次数 = "+hit);
                 return false;
             }
         }

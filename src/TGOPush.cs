@@ -31,13 +31,13 @@ public class TGOPush{
 
     private void CallBack(int type, string msg){
 
-        if(type == 2048){
+        if(type == TInternalCode.PUSH_CHECK_NOTIFIC){
             Send(type,msg);
-        }else if(type == 2049){
+        }else if(type == TInternalCode.PUSH_REQUEST_PERMISSION){
             Send(type,msg);
-        }else if(type == 2050){
+        }else if(type == TInternalCode.PUSH_ADD_NOTICE){
             Send(type,msg);
-        }else if(type == 2051){
+        }else if(type == TInternalCode.PUSH_REMOVE_ONE_NOTICE){
             Send(type,msg);
         }
     }
@@ -49,15 +49,15 @@ public class TGOPush{
     * 0 禁用 1 授权 2 请求授权
     */
     public void CheckNotice(CallbackHandle callback = null){
-        EldaRaSDK.Invoke(2048,"");
-        Add(2048,callback);
+        EldaRaSDK.Invoke(TInternalCode.PUSH_CHECK_NOTIFIC,"");
+        Add(TInternalCode.PUSH_CHECK_NOTIFIC,callback);
     }
     /**
     * 请求授权
     */
     public void RequestPermission(CallbackHandle callback = null){
-        EldaRaSDK.Invoke(2049,"");
-        Add(2049,callback);
+        EldaRaSDK.Invoke(TInternalCode.PUSH_REQUEST_PERMISSION,"");
+        Add(TInternalCode.PUSH_REQUEST_PERMISSION,callback);
     }
     /**
     * 添加通知
@@ -90,8 +90,8 @@ public class TGOPush{
         hash.Add("fireDate",fireDate+"");
         hash.Add("repeats",repeats.ToString());
         
-        EldaRaSDK.Invoke(2050, TGUtil.Instance.GetJsonByHashtable(hash));
-        Add(2050,callback);
+        EldaRaSDK.Invoke(TInternalCode.PUSH_ADD_NOTICE, TGUtil.Instance.GetJsonByHashtable(hash));
+        Add(TInternalCode.PUSH_ADD_NOTICE,callback);
     }
 
     /**
@@ -102,15 +102,15 @@ public class TGOPush{
             Debug.LogError(" 参数不允许为空 ");
             return;
         }
-        EldaRaSDK.Invoke(2051, noticeId);
-        Add(2051,callback);
+        EldaRaSDK.Invoke(TInternalCode.PUSH_REMOVE_ONE_NOTICE, noticeId);
+        Add(TInternalCode.PUSH_REMOVE_ONE_NOTICE,callback);
     }
     /**
     * 移除所有通知
     */
     public void RemoveAllNotice(){
-        // No callback is registered for 2052, and CallBack ignores it.
-        EldaRaSDK.Invoke(2052, "");
+        // No callback is registered for PUSH_REMOVE_ALL_NOTICE, and CallBack ignores it.
+        EldaRaSDK.Invoke(TInternalCode.PUSH_REMOVE_ALL_NOTICE, "");
     }
 
     /**
@@ -147,6 +147,6 @@ public class TGOPush{
     * 前往系统设置
     */
     public void GoToSetting(){
-        EldaRaSDK.Invoke(2053,"");
+        EldaRaSDK.Invoke(TInternalCode.PUSH_GOTO_SETTING,"");
     }
 }

@@ -27,14 +27,14 @@ public class TGUIAP
     {
         // A caught missing order is finished only if its product id was stored earlier; the entry
         // is removed after IapDone so a repeat event cannot credit twice.
-        TGUCallback.Instance.AddListener((int)TInternalCode.EV_CATCH_MISSING_ORDER, (string product_id) => {
+        TGUCallback.Instance.AddListener(TInternalCode.EV_CATCH_MISSING_ORDER, (string product_id) => {
             if (!string.IsNullOrEmpty(product_id) && TGDUserData.GetInstance().m_Dic_MissingOrder.ContainsKey(product_id))
             {
                 IapDone(TGDUserData.GetInstance().m_Dic_MissingOrder[product_id]);
                 TGDUserData.GetInstance().m_Dic_MissingOrder.Remove(product_id);
             }
         });
-        TGUCallback.Instance.AddListener((int)TInternalCode.EV_CATCH_SUBSCRIPED, (string product_id) => {
+        TGUCallback.Instance.AddListener(TInternalCode.EV_CATCH_SUBSCRIPED, (string product_id) => {
             if (!string.IsNullOrEmpty(product_id))
             {
                 TGOIapModel iapModel = TGOPStrategy.Instance.GetIapModel(product_id);

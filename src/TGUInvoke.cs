@@ -26,7 +26,7 @@ public class TGUInvoke
     public string GetOnlineConfig(string key)
     {
         // Returns the raw config string for the key as given by the native side.
-        return EldaRaSDK.Invoke((int)TInternalCode.UT_GET_ONLINE_CONFIG, key);
+        return EldaRaSDK.Invoke(TInternalCode.UT_GET_ONLINE_CONFIG, key);
     }
     public string GetOnLineString(string config, string key, string defaultV)
     {
@@ -36,7 +36,7 @@ public class TGUInvoke
         {
             return defaultV;
         }
-        var result = EldaRaSDK.Invoke((int)TInternalCode.UT_GET_ONLINE_CONFIG, config);
+        var result = EldaRaSDK.Invoke(TInternalCode.UT_GET_ONLINE_CONFIG, config);
         var dic = TGUtil.Instance.ParseDic(result);
         if (dic.ContainsKey(key))
         {
@@ -51,7 +51,7 @@ public class TGUInvoke
         {
             return defaultV;
         }
-        var result = EldaRaSDK.Invoke((int)TInternalCode.UT_GET_ONLINE_CONFIG, config);
+        var result = EldaRaSDK.Invoke(TInternalCode.UT_GET_ONLINE_CONFIG, config);
         var dic = TGUtil.Instance.ParseDic(result);
         if (dic.ContainsKey(key))
         {
@@ -76,7 +76,7 @@ public class TGUInvoke
         }
         else
         {
-            EldaRaSDK.Invoke((int)TInternalCode.GA_EVENT, msg);
+            EldaRaSDK.Invoke(TInternalCode.GA_EVENT, msg);
         }
     }
 
@@ -88,7 +88,7 @@ public class TGUInvoke
         }
         else
         {
-            EldaRaSDK.Invoke((int)TInternalCode.GA_ADJUST_EVENT, msg);
+            EldaRaSDK.Invoke(TInternalCode.GA_ADJUST_EVENT, msg);
         }
     }
 
@@ -100,7 +100,7 @@ public class TGUInvoke
         }
         else
         {
-            EldaRaSDK.Invoke((int)TInternalCode.GA_FIREBASE_EVENT, msg);
+            EldaRaSDK.Invoke(TInternalCode.GA_FIREBASE_EVENT, msg);
         }
     }
 
@@ -111,7 +111,7 @@ public class TGUInvoke
             // The editor always reports an ad as ready so flows can be tested without a network.
             return true;
         }
-        if (!EldaRaSDK.Invoke((int)TInternalCode.AD_N_HAS, node).Equals("true"))
+        if (!EldaRaSDK.Invoke(TInternalCode.AD_N_HAS, node).Equals("true"))
         {
             return false; 
         }
@@ -125,16 +125,16 @@ public class TGUInvoke
             // this method returns.
             if (EldaRaSDK.CallBack != null)
             {
-                EldaRaSDK.CallBack((int)TInternalCode.AD_N_SHOW, "show");
+                EldaRaSDK.CallBack(TInternalCode.AD_N_SHOW, "show");
             }
             if (EldaRaSDK.CallBack != null)
             {
-                EldaRaSDK.CallBack((int)TInternalCode.AD_N_SHOW, "success");
+                EldaRaSDK.CallBack(TInternalCode.AD_N_SHOW, "success");
             }
         }
         else
         {
-            EldaRaSDK.Invoke((int)TInternalCode.AD_N_SHOW, node);
+            EldaRaSDK.Invoke(TInternalCode.AD_N_SHOW, node);
         }
     }
     public void _AdSplashShow(string node)
@@ -143,16 +143,16 @@ public class TGUInvoke
         {
             if (EldaRaSDK.CallBack != null)
             {
-                EldaRaSDK.CallBack((int)TInternalCode.AD_SPLASH_SHOW, "show");
+                EldaRaSDK.CallBack(TInternalCode.AD_SPLASH_SHOW, "show");
             }
             if (EldaRaSDK.CallBack != null)
             {
-                EldaRaSDK.CallBack((int)TInternalCode.AD_SPLASH_SHOW, "success");
+                EldaRaSDK.CallBack(TInternalCode.AD_SPLASH_SHOW, "success");
             }
         }
         else
         {
-            EldaRaSDK.Invoke((int)TInternalCode.AD_SPLASH_SHOW, node);
+            EldaRaSDK.Invoke(TInternalCode.AD_SPLASH_SHOW, node);
         }
     }
 
@@ -162,7 +162,7 @@ public class TGUInvoke
         {
             return true;
         }
-        if (!EldaRaSDK.Invoke((int)TInternalCode.AD_V_HAS, node).Equals("true"))
+        if (!EldaRaSDK.Invoke(TInternalCode.AD_V_HAS, node).Equals("true"))
         {
             return false;
         }
@@ -174,16 +174,16 @@ public class TGUInvoke
         {
             if (EldaRaSDK.CallBack != null)
             {
-                EldaRaSDK.CallBack((int)TInternalCode.AD_V_SHOW, "show");
+                EldaRaSDK.CallBack(TInternalCode.AD_V_SHOW, "show");
             }
             if (EldaRaSDK.CallBack != null)
             {
-                EldaRaSDK.CallBack((int)TInternalCode.AD_V_SHOW, "success");
+                EldaRaSDK.CallBack(TInternalCode.AD_V_SHOW, "success");
             }
         }
         else
         {
-            EldaRaSDK.Invoke((int)TInternalCode.AD_V_SHOW, node);
+            EldaRaSDK.Invoke(TInternalCode.AD_V_SHOW, node);
         }
     }
    
@@ -194,12 +194,12 @@ public class TGUInvoke
             if (EldaRaSDK.CallBack != null)
             {
                 // Editor purchases report "true" at once; no order or item payload is produced.
-                EldaRaSDK.CallBack((int)TInternalCode.IAP_BUY, "true");
+                EldaRaSDK.CallBack(TInternalCode.IAP_BUY, "true");
             }
         }
         else
         {
-            EldaRaSDK.Invoke((int)TInternalCode.IAP_BUY, msg);
+            EldaRaSDK.Invoke(TInternalCode.IAP_BUY, msg);
         }
     }
     public void _IapRestore()
@@ -209,12 +209,12 @@ public class TGUInvoke
             if (EldaRaSDK.CallBack != null)
             {
                 // Editor restore reports an empty message, so restore listeners must accept "".
-                EldaRaSDK.CallBack((int)TInternalCode.IAP_RESTORE, "");
+                EldaRaSDK.CallBack(TInternalCode.IAP_RESTORE, "");
             }
         }
         else
         {
-            EldaRaSDK.Invoke((int)TInternalCode.IAP_RESTORE, "");
+            EldaRaSDK.Invoke(TInternalCode.IAP_RESTORE, "");
         }
     }
 }

@@ -48,9 +48,9 @@ public class TGUTime
 
     private void CallBack(int type, string msg)
     {
-        // 261 carries a JSON TGUTimeModel and 260 a bare offline duration; both are dropped when
-        // no listener is set.
-        if (type == 261)
+        // EV_NETWORK_TIME carries a JSON TGUTimeModel and EV_OFFLINE_TIME a bare offline duration;
+        // both are dropped when no listener is set.
+        if (type == TCode.EV_NETWORK_TIME)
         {
             if (!string.IsNullOrEmpty(msg) && iTime!=null)
             {
@@ -61,7 +61,7 @@ public class TGUTime
                 iTime.NetworkTime(utcTime, localTime, offlineTime);
             }
         }
-        else if (type == 260)
+        else if (type == TCode.EV_OFFLINE_TIME)
         {
             if (!string.IsNullOrEmpty(msg) && iTime != null)
             {
@@ -91,7 +91,7 @@ public class TGUTime
             // The editor uses the machine's local clock rather than a server time.
             return GetTimestampToLong();
         }
-        string time = EldaRaSDK.Invoke(790, "");
+        string time = EldaRaSDK.Invoke(TCode.UT_GET_UTC_TIME, "");
         return TGUtil.Instance.ParseLong(time);
     }
 
@@ -106,7 +106,7 @@ public class TGUTime
         {
             return GetTimestampToLong();
         }
-        string time = EldaRaSDK.Invoke(791, "");
+        string time = EldaRaSDK.Invoke(TCode.UT_GET_LOCAL_TIME, "");
         return TGUtil.Instance.ParseLong(time);
     }
 
