@@ -914,7 +914,7 @@ public class Game : GameBase
         {
             int success = GetBlockCanFold(keyValue.Value, arrowType) ? (int)FoldSuccessProp.SUCCESS_INTO : (int)FoldSuccessProp.FAIL_OUT;
             if (isSucces)
-                isSucces = success == (int)FoldSuccessProp.FAIL_OUT ? false : true;
+                isSucces = success != (int)FoldSuccessProp.FAIL_OUT;
         }
 
         return isSucces;
@@ -1072,7 +1072,7 @@ public class Game : GameBase
                 int foldResult = GetBlockCanFold(keyValue.Value, arrowType, true, blockFoldTemp, keyValue.Key) ? (int)FoldSuccessProp.SUCCESS_INTO : (int)FoldSuccessProp.FAIL_OUT;
                 success = success < foldResult ? foldResult : success;
                 if (isSucces)
-                    isSucces = success == (int)FoldSuccessProp.FAIL_OUT ? false : true;
+                    isSucces = success != (int)FoldSuccessProp.FAIL_OUT;
             }
 
             for (int i = bTemp.Count - 1; i >= 0; i--)

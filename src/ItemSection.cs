@@ -76,7 +76,7 @@ public class ItemSection : ScrollItem
             if(last_sectionItem.END == DataMgr.Instance.GetCurrentLevelIndex())
             {
                 _imgStatus.sprite = sp_finished;
-                if(UIManager.Instance.ShowPassAnim == true)
+                if(UIManager.Instance.ShowPassAnim)
                 {
                     _imgStatus.gameObject.SetActive(false);
                     Invoke("ShowImgStatus", 1.333f);
@@ -98,14 +98,14 @@ public class ItemSection : ScrollItem
                 // which PlayUnLockAnim sets after the content scroll, and then plays the lock-open
                 // animation.
                 _imgStatus.gameObject.SetActive(false);
-                if(UIManager.Instance.ShowPassAnim == true)
+                if(UIManager.Instance.ShowPassAnim)
                 {
                     _Lock.SetActive(true);
                     StartCoroutine(WaitFinishAnimEnd(() =>
                     {
                         _Lock.transform.GetChild(0).gameObject.SetActive(true);
                         _Lock.GetComponent<Animator>().SetTrigger("show");
-                        if (XMonoSingleton<AudioMgr>.Instance._isOpenShake == true)
+                        if (XMonoSingleton<AudioMgr>.Instance._isOpenShake)
                         {
                             EldaRaSDK.UTVibrate(3);
                         }

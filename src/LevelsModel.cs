@@ -335,7 +335,7 @@ public class LevelModel
     public bool HaveAnswer()
     {
         if (this.result == null) return false;
-        bool isHaveAnswer = result.Count == 0 ? false : true;
+        bool isHaveAnswer = result.Count != 0;
         for (int i = 0; i < blocks.Count; i++)
         {
             if (blocks[i].type == (int)BlockType.Empty)

@@ -439,8 +439,8 @@ public class LyPlant: XLayer {
                 UpGradeDaimond.SetActive(true);
                 // Level 1 shows the free-upgrade graphic in place of the diamond cost, but the
                 // cost is still checked and deducted in OnClickUpgradePlantLevel.
-                DaimondUpgradeObj.SetActive(DataMgr.Instance.PlantLevel == 1 ? false : true);
-                FreeUpgradeObj.SetActive(DataMgr.Instance.PlantLevel == 1 ? true : false);
+                DaimondUpgradeObj.SetActive(DataMgr.Instance.PlantLevel != 1);
+                FreeUpgradeObj.SetActive(DataMgr.Instance.PlantLevel == 1);
                 UpGradePower.SetActive(false);
                 UpdateBtnUI(UpGradeDaimond.GetComponent<Button>(), PlantDataType.diamond);
                 int num = DataMgr.Instance.GetPlantVarData(DataMgr.Instance.PlantLevel, PlantDataType.diamond);
@@ -463,7 +463,7 @@ public class LyPlant: XLayer {
             MaxImgGameObject.SetActive(false);
             UpGradeDaimond.SetActive(false);
             // The energy button stays hidden until a seed has been planted.
-            UpGradePower.SetActive(DataMgr.Instance.IsPlantedSeed == 1 ? true : false);
+            UpGradePower.SetActive(DataMgr.Instance.IsPlantedSeed == 1);
             UpdateBtnUI(UpGradePower.GetComponent<Button>(), PlantDataType.energy);
             UpGradePowerNum.text = "x " + DataMgr.Instance.GetPlantVarData(DataMgr.Instance.PlantLevel, PlantDataType.energy);
         }

@@ -111,7 +111,7 @@ public class ScrollView : MonoBehaviour
         {
             PopItem(_initShowIndex);
         }
-        else if (UIManager.Instance.ShowPassAnim == true)
+        else if (UIManager.Instance.ShowPassAnim)
         {
             _existSectionsIndex[_initShowIndex].ItemIn(_initShowIndex);
         }
@@ -122,7 +122,7 @@ public class ScrollView : MonoBehaviour
             {
                 PopItem(_initShowIndex - 1);
             }
-            else if (UIManager.Instance.ShowPassAnim == true)
+            else if (UIManager.Instance.ShowPassAnim)
             {
                 _existSectionsIndex[_initShowIndex - 1].ItemIn(_initShowIndex - 1);
             }
@@ -134,7 +134,7 @@ public class ScrollView : MonoBehaviour
             {
                 PopItem(_initShowIndex + 1);
             }
-            else if (UIManager.Instance.ShowPassAnim == true)
+            else if (UIManager.Instance.ShowPassAnim)
             {
                 _existSectionsIndex[_initShowIndex + 1].ItemIn(_initShowIndex + 1);
             }
