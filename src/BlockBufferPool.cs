@@ -130,14 +130,13 @@ public class BlockBufferPool : MonoBehaviour {
 		block.GetComponentInChildren<MeshRenderer> ().material = _meterial [block.Info.type - 1];
 		//如果是宝石 
 		if (block.Info.type == (int)MUBlockType.Hole) {
-			Block bTemp = block;
 			// The vortex spin and effect start after the entry delay, so they begin once the tile
 			// appears; the delay belongs to the model, so recycling the tile first cancels it.
 			DOVirtual.DelayedCall (delayTime, () => {
-				HoleRotation(bTemp);
-                bTemp._holeEffect = Game.Instance.AddParticalesEffect(
-				    "prefabs/e_xuanwo", bTemp.transform, Vector3.zero, false, 3);
-			}).SetTarget(bTemp._model.transform);
+				HoleRotation(block);
+                block._holeEffect = Game.Instance.AddParticalesEffect(
+				    "prefabs/e_xuanwo", block.transform, Vector3.zero, false, 3);
+			}).SetTarget(block._model.transform);
 		}
 		//如果是颜色块 必须重新摆放之后再添加
 		if (block.Info.type == (int)MUBlockType.Color) {

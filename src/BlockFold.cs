@@ -179,9 +179,9 @@ public class BlockFold : MonoBehaviour
 
         foreach (Block item in blocks)
         {
-            var bu = item.gameObject;
-            var lr = bu.transform.localEulerAngles;
-            bu.transform.localEulerAngles = new Vector3(lr.x, lr.y, 180);
+            var tile = item.gameObject;
+            var angles = tile.transform.localEulerAngles;
+            tile.transform.localEulerAngles = new Vector3(angles.x, angles.y, 180);
         }
     }
 
@@ -241,7 +241,7 @@ public class BlockFold : MonoBehaviour
         // Undo plays on a fresh copy of this fold object, which is destroyed after 2.5 s, so the
         // animation must finish within that time.
         Transform oldFold = Instantiate(gameObject, transform.parent).transform;
-        var oldA = oldFold.GetComponent<Animator>();
+        var oldAnimator = oldFold.GetComponent<Animator>();
         oldFold.localPosition = _pathUndo.position;
 
         Block[] blocks = Game.Instance.PopBlock(_pathUndo.a_index).ToArray();
@@ -250,23 +250,23 @@ public class BlockFold : MonoBehaviour
             item.transform.parent = oldFold;
         }
 
-        oldA.speed = speed;
+        oldAnimator.speed = speed;
         // Each direction plays the opposite animation trigger, running the fold in reverse.
         if (_pathUndo.direction == 1)//左
         {
-            oldA.SetTrigger("3");
+            oldAnimator.SetTrigger("3");
         }
         else if (_pathUndo.direction == 2)//右
         {
-            oldA.SetTrigger("4");
+            oldAnimator.SetTrigger("4");
         }
         else if (_pathUndo.direction == 3)//上
         {
-            oldA.SetTrigger("1");
+            oldAnimator.SetTrigger("1");
         }
         else if (_pathUndo.direction == 4)//下
         {
-            oldA.SetTrigger("2");
+            oldAnimator.SetTrigger("2");
         }
         oldFold.GetComponent<BlockFold>()._currentDrc = -1;
         DOVirtual.DelayedCall(2.5f, () =>

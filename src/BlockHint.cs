@@ -20,10 +20,10 @@ public class BlockHint : MonoBehaviour
     {
         _hitList = new List<int>();
         // hint
-        var obj1 = GameObject.FindGameObjectsWithTag("hint");
-        foreach (var o1 in obj1)
+        var hints = GameObject.FindGameObjectsWithTag("hint");
+        foreach (var hint in hints)
         {
-            Destroy(o1);
+            Destroy(hint);
         }
     }
     /// <summary>
@@ -34,10 +34,10 @@ public class BlockHint : MonoBehaviour
         _hitList = new List<int>();
         _currentLevel = config;
         // hint
-        var obj1 = GameObject.FindGameObjectsWithTag("hint");
-        foreach (var o1 in obj1)
+        var hints = GameObject.FindGameObjectsWithTag("hint");
+        foreach (var hint in hints)
         {
-            Destroy(o1);
+            Destroy(hint);
         }
         //块对应的数量
        Dictionary<int, int> blockType = new Dictionary<int, int>();

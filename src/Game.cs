@@ -141,7 +141,7 @@ public class Game : GameBase
         {
             for (int j = 0; j < curLevelModel.blocks.Count; j++)
             {
-                if (curLevelModel.blocks[j].type==0)
+                if (curLevelModel.blocks[j].type==(int)BlockType.Blank)
                 {
                     curLevelModel.blocks.Remove(curLevelModel.blocks[j]);
                     break;
@@ -1055,7 +1055,7 @@ public class Game : GameBase
             //先将每个折叠块加入列表然后倒序，使出现顺序与数字越大越在下层的显示状态成正比
             int success = -1;
             bool isSucces = true;
-            List<BlockFold> bTemp = new List<BlockFold>();
+            List<BlockFold> foldCopies = new List<BlockFold>();
             int aCount = gatherBlocks.Count - 1;
             _blockFoldList.Clear();
             //先清空上一次的折叠块缓存
@@ -1067,7 +1067,7 @@ public class Game : GameBase
                 // transform. The copies are named in descending order.
                 BlockFold blockFoldTemp = Instantiate<GameObject>(_blockFold.gameObject, _blockHint.transform).GetComponent<BlockFold>();
                 blockFoldTemp.transform.name = "BlockFold_"+ aCount--;
-                bTemp.Add(blockFoldTemp);
+                foldCopies.Add(blockFoldTemp);
                 _blockFoldList.Add(blockFoldTemp);
                 int foldResult = GetBlockCanFold(keyValue.Value, arrowType, true, blockFoldTemp, keyValue.Key) ? (int)FoldSuccessProp.SUCCESS_INTO : (int)FoldSuccessProp.FAIL_OUT;
                 success = success < foldResult ? foldResult : success;
@@ -1075,12 +1075,12 @@ public class Game : GameBase
                     isSucces = success != (int)FoldSuccessProp.FAIL_OUT;
             }
 
-            for (int i = bTemp.Count - 1; i >= 0; i--)
+            for (int i = foldCopies.Count - 1; i >= 0; i--)
             {
                 // The animation name is the arrow value followed by the result value, as a string.
                 // Copies are started in reverse so later-created folds appear beneath earlier
                 // ones.
-                bTemp[i].PlayAnimation(((int)arrowType + success) + "");
+                foldCopies[i].PlayAnimation(((int)arrowType + success) + "");
             }
             if (isSucces)
                 BlockFold._pathKey++;
@@ -1088,9 +1088,9 @@ public class Game : GameBase
             // The fold copies are destroyed after 2 seconds. The true argument makes the delay
             // ignore the time scale, so a paused or sped-up game still cleans them up.
             DOVirtual.DelayedCall(2, ()=>{
-                for (int i=0;i<bTemp.Count;++i)
+                for (int i=0;i<foldCopies.Count;++i)
                 {
-                    Destroy(bTemp[i].gameObject);
+                    Destroy(foldCopies[i].gameObject);
                 }
             },true);
             // The last arrow used on these two levels is kept for the guide shown after a fold

@@ -357,7 +357,7 @@ public class LevelModel
     {
         for (int i = 0; i < blocks.Count; i++)
         {
-            if (blocks[i].type == 0)
+            if (blocks[i].type == (int)BlockType.Blank)
             {
                 blocks.RemoveAt(i);
                 i--;
