@@ -318,7 +318,7 @@ public class Game : GameBase
                 int findIndex = levelModel.blocks.FindIndex(item => (item.x == i && item.y == j));
                 if (findIndex < 0)
                 {
-                    BlockModel newBlockInfo = new BlockModel(i, j, 0, (int)BlockType.BlockNone);
+                    BlockModel newBlockInfo = new BlockModel(i, j, (int)BlockType.BlockNone, (int)AreaType.NON_AREA);
                     levelModel.blocks.Add(newBlockInfo);
                 }
             }
@@ -393,8 +393,7 @@ public class Game : GameBase
     //动态计算Shift的走向
     public Vector3 HintBlockShift(int x, int y)
     {
-        BlockModel info = null;
-        info = oriLevelModel.blocks.Find(item => (item.x == x && item.y == y));
+        BlockModel info = oriLevelModel.blocks.Find(item => (item.x == x && item.y == y));
         return BlockShift(info);
     }
     /// <summary>
@@ -1128,20 +1127,19 @@ public class Game : GameBase
             Block leftBlock = (indexI - 1) >= 0 ? aa_blocks[indexI - 1][indexJ] : null;
             Block rightBlock = (indexI + 1) < aa_blocks.Count ? aa_blocks[indexI + 1][indexJ] : null;
             Block centerBlock = aa_blocks[block.Info.x][block.Info.y];
-            Block otherBlock = block;
 
             // An adjacent special block reacts to a folded block unless it is a hole. A hole
             // reacts only when the block lands on its own cell.
             if (IsSpecialBlock(upBlock) && upBlock.Info.type != (int)BlockType.BlockMinus)
-                AddSpecial(specialBlockGroupCollect, upBlock, otherBlock);
+                AddSpecial(specialBlockGroupCollect, upBlock, block);
             if (IsSpecialBlock(downBlock) && downBlock.Info.type != (int)BlockType.BlockMinus)
-                AddSpecial(specialBlockGroupCollect, downBlock, otherBlock);
+                AddSpecial(specialBlockGroupCollect, downBlock, block);
             if (IsSpecialBlock(leftBlock) && leftBlock.Info.type != (int)BlockType.BlockMinus)
-                AddSpecial(specialBlockGroupCollect, leftBlock, otherBlock);
+                AddSpecial(specialBlockGroupCollect, leftBlock, block);
             if (IsSpecialBlock(rightBlock) && rightBlock.Info.type != (int)BlockType.BlockMinus)
-                AddSpecial(specialBlockGroupCollect, rightBlock, otherBlock);
+                AddSpecial(specialBlockGroupCollect, rightBlock, block);
             if (IsSpecialBlock(centerBlock) && centerBlock.Info.type == (int)BlockType.BlockMinus)
-                AddSpecial(specialBlockGroupCollect, centerBlock, otherBlock);
+                AddSpecial(specialBlockGroupCollect, centerBlock, block);
 
             aa_blocks[block.Info.x][block.Info.y] = block;
         }
