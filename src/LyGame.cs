@@ -146,12 +146,12 @@ public class LyGame : XLayer
         // Fill starts one level behind so the tween can advance it; with START 11, END 20 and
         // current index 14, tempNum is 4, the bar opens at 3/10 = 30% and tweens to curRatio 4/10
         // = 40%.
-        float temp_ratio = (float)(tempNum - 1) / tempRange;
+        float temp_ratio = (tempNum - 1) / tempRange;
         ProgressValueImage.fillAmount = temp_ratio;
         ProgressValue.text = (int)(temp_ratio * 100) + "%";
         // curRatio reaches 1 only on the section's last level, which is what triggers the pass
         // effect in ProgressGoAhead.
-        curRatio = (float)tempNum / (float)tempRange;
+        curRatio = tempNum / tempRange;
         Invoke("ProgressGoAhead", 0.5f);
 
         SetSurpriseLvTip();
@@ -214,36 +214,36 @@ public class LyGame : XLayer
 
     private void ShowSurpriseLvTip(string iconName, int i)
     {
-        SurpriseLvTip temp = null;
+        SurpriseLvTip tip = null;
         ProgressValImgSizeDelta = ProgressValueImage.transform.GetComponent<RectTransform>().sizeDelta;
         float tempWidth = ProgressValImgSizeDelta.x;
         // Maps slot i to an x offset centred on the bar; with 10 levels, i = 10 and width 600, the
         // crown lands at 10/10*600 - 300 = 300, the right edge.
-        float progressValGoAhead = (((float)(i) / (float)(sectionItem.END - sectionItem.START + 1)) * tempWidth) - (tempWidth / 2);
+        float progressValGoAhead = (((float)i / (sectionItem.END - sectionItem.START + 1)) * tempWidth) - (tempWidth / 2);
         // Reuses a pooled marker when one exists; only an empty pool creates a new instance.
         if (SurpriseLvTipList.Count == 0)
         {
-            temp = Instantiate(SurpriseLevelPrefab, ProgressValueImage.transform);
-            temp.SetSurLvTipStatus(iconName);
+            tip = Instantiate(SurpriseLevelPrefab, ProgressValueImage.transform);
+            tip.SetSurLvTipStatus(iconName);
         }
         else
         {
-            temp = SurpriseLvTipList[0];
-            temp.gameObject.SetActive(true);
-            temp.SetSurLvTipStatus(iconName);
-            temp.transform.SetParent(ProgressValueImage.transform);
+            tip = SurpriseLvTipList[0];
+            tip.gameObject.SetActive(true);
+            tip.SetSurLvTipStatus(iconName);
+            tip.transform.SetParent(ProgressValueImage.transform);
             SurpriseLvTipList.RemoveAt(0);
         }
-        temp.transform.localPosition = new Vector3(progressValGoAhead, 113, 0);
+        tip.transform.localPosition = new Vector3(progressValGoAhead, 113, 0);
     }
 
     private void RecyleSurpriseLvTip()
     {
-        SurpriseLvTip[] temp = ProgressValueImage.transform.GetComponentsInChildren<SurpriseLvTip>();
-        for (int i = 0; i < temp.Length; i++)
+        SurpriseLvTip[] tips = ProgressValueImage.transform.GetComponentsInChildren<SurpriseLvTip>();
+        for (int i = 0; i < tips.Length; i++)
         {
-            temp[i].gameObject.SetActive(false);
-            SurpriseLvTipList.Add(temp[i]);
+            tips[i].gameObject.SetActive(false);
+            SurpriseLvTipList.Add(tips[i]);
         }
     }
 
@@ -666,7 +666,7 @@ public class LyGame : XLayer
         if (IsLockPlant)
         {
             UnlockPlantText.text = DataMgr.Instance.DiamondCount + " / " + DataMgr.Instance.UnLockDiamond_Plant;
-            UnlockPlantBarValue.fillAmount = (float)DataMgr.Instance.DiamondCount / (float)DataMgr.Instance.UnLockDiamond_Plant;
+            UnlockPlantBarValue.fillAmount = (float)DataMgr.Instance.DiamondCount / DataMgr.Instance.UnLockDiamond_Plant;
         }
 
         switch (pnOverUiType)
@@ -769,7 +769,7 @@ public class LyGame : XLayer
         _waitDiaEffFinish = new WaitUntil(IsFinish_DiamondEffect);
         yield return _waitDiaEffFinish;
         // Clamped to 1 so the unlock bar never overfills when diamonds exceed the unlock cost.
-        float curRatio = (float)(DataMgr.Instance.DiamondCount) / (float)(DataMgr.Instance.UnLockDiamond_Plant);
+        float curRatio = (float)DataMgr.Instance.DiamondCount / DataMgr.Instance.UnLockDiamond_Plant;
         if (curRatio > 1)
             curRatio = 1;
         bool isFinish = false;
@@ -1143,9 +1143,9 @@ public class LyGame : XLayer
         _waitForEndOfFrame = new WaitForEndOfFrame();
         yield return _waitForEndOfFrame;
         ScreenShotAnim.SetActive(true);
-        Sprite temp = Sprite.Create(tex, new Rect(0f, 0f, (float)tex.width, (float)tex.height), Vector2.zero);
+        Sprite sprite = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), Vector2.zero);
         yield return Utility.GetDelayTimes(0.2f);
-        ScreenShotImg.sprite = temp;
+        ScreenShotImg.sprite = sprite;
         AudioMgr.Instance.SoundPlay("CameraShot");
         ScreenShotAnim.transform.DOScale(_screenShotAnimPos, 0.3f);
         ScreenShotAnim.transform.DOLocalMoveY(200, 0.3f);
