@@ -59,7 +59,7 @@ public class lyDDaily : XLayer
         CoinText.text = DataMgr.Instance.CoinCount.ToString();
         // Maps the login count to days 1 to 7. Example: a count of 7 gives 0, which becomes day 7;
         // a count of 8 gives day 1.
-        TodayIndex = (int)(DataMgr.Instance.GetDailyCount() % 7);
+        TodayIndex = DataMgr.Instance.GetDailyCount() % 7;
         if (TodayIndex == 0)
         {
             TodayIndex = 7;
