@@ -104,11 +104,11 @@ public class DataMgr : DataBase
         return ReadIntConfig("FristFail", 0);
     }
     //7关的引导
-    public void SetGuideStepLevel9(int step)
+    public void SetGuideStepLevel7(int step)
     {
         WriteIntConfig("GuideStepLevel7", step);
     }
-    public int GetGuideStepLevel9()
+    public int GetGuideStepLevel7()
     {
         return ReadIntConfig("GuideStepLevel7", 0);
     }

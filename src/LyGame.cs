@@ -432,15 +432,15 @@ public class LyGame : XLayer
         // step limits it to two showings across sessions.
         if (DataMgr.Instance.GetCurrentLevelIndex() == 5 && isCanShowGuild)
         {
-            if (DataMgr.Instance.GetGuideStepLevel9() == 0)
+            if (DataMgr.Instance.GetGuideStepLevel7() == 0)
             {
                 StartCoroutine(HowToPlay(320, -50, "up"));
-                DataMgr.Instance.SetGuideStepLevel9(1);
+                DataMgr.Instance.SetGuideStepLevel7(1);
             }
-            else if (DataMgr.Instance.GetGuideStepLevel9() == 1)
+            else if (DataMgr.Instance.GetGuideStepLevel7() == 1)
             {
                 StartCoroutine(HowToPlay(320, -50, "down"));
-                DataMgr.Instance.SetGuideStepLevel9(2);
+                DataMgr.Instance.SetGuideStepLevel7(2);
             }
         }
     }
@@ -573,7 +573,7 @@ public class LyGame : XLayer
         if (isSuccess)
         {
             if (DataMgr.Instance.GetCurrentLevelIndex() == 5)
-                DataMgr.Instance.SetGuideStepLevel9(2);
+                DataMgr.Instance.SetGuideStepLevel7(2);
             // True only when the finished level is the newest unlocked one; this is read before
             // SaveFinishCurrentLevels, which may change the unlocked index. Replays skip the
             // reward panel.
