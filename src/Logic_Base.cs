@@ -25,7 +25,7 @@ public enum TouchBaseType
 }
 
 /// <summary>
-/// Values are set explicitly, with Null = 0, so they stay fixed even if members are reordered.
+/// Implicit values from Null = 0, noted beside each member, so the member order fixes each number.
 /// </summary>
 public enum ArrowType : int
 {
