@@ -1178,8 +1178,8 @@ public class LyGame : XLayer
 
     public void OnShareDone(int type, string msg)
     {
-        // Only callback type 516 ends the share early; other types are ignored.
-        if (516 == type)
+        // Only the OP_SHARE callback ends the share early; other types are ignored.
+        if (TCode.OP_SHARE == type)
         {
             StopCoroutine(_getCapture);
             StartCoroutine(OnShareEnd());
